@@ -569,7 +569,7 @@ namespace ElvaRa.Services
         /// Registers this device and the relative's details for updates on one case. The device
         /// type comes from the caller here, unlike feedback, which works it out itself.
         /// </summary>
-        public static async Task<bool> start_SubscribeToSurgeryAsync(string caseid, string devicetype, string status, string firstName, string lastName, string relationship, string phonenumber, bool receivenotifications)
+        public static async Task<bool> start_SubscribeToSurgeryAsync(string caseid, string devicetype, string status, string firstName = null, string lastName = null, string relationship = null, string phonenumber = null, bool receivenotifications = false)
         {
 
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
@@ -628,7 +628,7 @@ namespace ElvaRa.Services
         /// Sends the same payload as subscribe to the unsubscribe endpoint. The server picks the
         /// subscription by case and device ID.
         /// </summary>
-        public static async Task<bool> start_UnsubscribeToSurgeryAsync(string caseid, string devicetype, string status, string firstName, string lastName, string relationship, string phonenumber, bool receivenotifications)
+        public static async Task<bool> start_UnsubscribeToSurgeryAsync(string caseid, string devicetype, string status, string firstName = null, string lastName = null, string relationship = null, string phonenumber = null, bool receivenotifications = false)
         {
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
+using Location = ElvaRa.Models.Location;
 
 namespace ElvaRa.ViewModels
 {

@@ -1,4 +1,5 @@
 using System;
+using ElvaRa.Controls;
 using ElvaRa.Helpers;
 using ElvaRa.Models;
 using ElvaRa.Services;

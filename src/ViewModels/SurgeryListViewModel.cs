@@ -1,3 +1,4 @@
+using ElvaRa.Controls;
 using ElvaRa.Models;
 using ElvaRa.Services;
 using Plugin.Calendars.Abstractions;

@@ -165,8 +165,8 @@ namespace ElvaRa.ViewModels
             //Get List Of Providers
             //
             RALVEVANPhysicians = new ObservableCollection<RALVEVANPhysician>();
-            // Shuffle is called before the null check, so a null from the fetch fails here rather
-            // than reaching the fallback.
+            // Shuffle is called before the null check and hands a null from the fetch on, so the
+            // fallback below still catches it.
             RALVEVANPhysicians = GetScorpionData.start_getPhysicians(true, 0).Shuffle();
             if (RALVEVANPhysicians == null) { hasPhysicians = false; OnPropertyChanged("hasPhysicians"); RALVEVANPhysicians = new ObservableCollection<RALVEVANPhysician>() { new RALVEVANPhysician() }; } else { hasPhysicians = true; OnPropertyChanged("hasPhysicians"); }
             OnPropertyChanged("RALVEVANPhysicians");

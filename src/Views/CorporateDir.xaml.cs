@@ -49,7 +49,7 @@ namespace ElvaRa.Views
                         Device.BeginInvokeOnMainThread(() =>
                         {
                             //Navigate
-                            Navigation.PushAsync(new EmployeeSignInPage(displayErr: true));
+                            Navigation.PushAsync(new EmployeeSignInPage(wait: true));
                         });
 
                     }
@@ -68,7 +68,7 @@ namespace ElvaRa.Views
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         //Navigate
-                        Navigation.PushAsync(new EmployeeSignInPage(displayErr: true));
+                        Navigation.PushAsync(new EmployeeSignInPage(wait: true));
                     });
                 }
             });

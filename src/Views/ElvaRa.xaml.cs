@@ -5,12 +5,10 @@ using Xamarin.Forms;
 using ElvaRa.Services;
 using ElvaRa.Models;
 using ElvaRa.ViewModels;
-using ElvaRa.Assets;
 using Xamarin.Forms.Maps;
 using Microsoft.AppCenter.Analytics;
 
 
-using Microsoft.AppCenter.Push;
 using Xamarin.Forms.Xaml;
 
 namespace ElvaRa.Views

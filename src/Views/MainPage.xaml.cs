@@ -100,7 +100,7 @@ namespace ElvaRa.Views
         /// still gets the first page built.
         /// </summary>
         private Dictionary<int, Page> DetailPages = new Dictionary<int, Page>();
-        public async Task NavigateFromMenu(int id, bool isDetail, string extra)
+        public async Task NavigateFromMenu(int id, bool isDetail = false, string extra = null)
         {
             if (isDetail)
             {

@@ -1,5 +1,4 @@
 using ElvaRa.Controls;
-using ElvaRa.LifeStarHelper;
 using ElvaRa.Models;
 using ElvaRa.ViewModels;
 using Microsoft.AppCenter.Analytics;

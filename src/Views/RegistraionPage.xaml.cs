@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ElvaRa.Particle;
 using Newtonsoft.Json;
 using ElvaRa.Services;
 using Microsoft.AppCenter.Analytics;

@@ -1,0 +1,10 @@
+namespace ElvaRa.Controls
+{
+    /// <summary>
+    /// Opens this app's review page in the phone's app store.
+    /// </summary>
+    public interface IStoreReview
+    {
+        void OpenStoreReviewPage();
+    }
+}

@@ -1,0 +1,72 @@
+// Stand-in for Xamarin.Essentials' Geolocation and Share. The GPS fix is a setting of the
+// stand-in (null: no fix); a share is printed and kept as the last one.
+using System;
+using System.Threading.Tasks;
+
+namespace Xamarin.Essentials
+{
+    public enum GeolocationAccuracy
+    {
+        Default,
+        Lowest,
+        Low,
+        Medium,
+        High,
+        Best
+    }
+
+    public class GeolocationRequest
+    {
+        public GeolocationRequest(GeolocationAccuracy accuracy)
+        {
+            DesiredAccuracy = accuracy;
+        }
+
+        public GeolocationAccuracy DesiredAccuracy { get; set; }
+    }
+
+    public class Location
+    {
+        public Location(double latitude, double longitude)
+        {
+            Latitude = latitude;
+            Longitude = longitude;
+        }
+
+        public double Latitude { get; set; }
+        public double Longitude { get; set; }
+        public double? Altitude { get; set; }
+    }
+
+    public static class Geolocation
+    {
+        /// <summary>
+        /// The phone's current GPS fix, a setting of the stand-in; null when it has none.
+        /// </summary>
+        public static Location CurrentLocation { get; set; }
+
+        public static Task<Location> GetLocationAsync(GeolocationRequest request)
+        {
+            return Task.FromResult(CurrentLocation);
+        }
+    }
+
+    public class ShareTextRequest
+    {
+        public string Title { get; set; }
+        public string Text { get; set; }
+        public string Uri { get; set; }
+    }
+
+    public static class Share
+    {
+        public static ShareTextRequest LastRequest { get; private set; }
+
+        public static Task RequestAsync(ShareTextRequest request)
+        {
+            LastRequest = request;
+            Console.WriteLine($"share: {request.Title}: {request.Text} {request.Uri}");
+            return Task.CompletedTask;
+        }
+    }
+}

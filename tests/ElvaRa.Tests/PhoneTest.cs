@@ -1,0 +1,117 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using ElvaRa.Server;
+using Plugin.Calendars;
+using Plugin.Fingerprint;
+using Plugin.Fingerprint.Abstractions;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ElvaRa.Tests
+{
+    /// <summary>
+    /// Each test starts on a fresh install (empty data folder) of the app on the phone stand-in,
+    /// online, against the API stand-in that the first test starts for the whole run.
+    /// </summary>
+    public abstract class PhoneTest
+    {
+        static readonly Lazy<Phone.Phone> started = new Lazy<Phone.Phone>(Start);
+
+        protected Phone.Phone Phone => started.Value;
+
+        static Phone.Phone Start()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var url = "http://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Environment.SetEnvironmentVariable("BRGAPI", url);
+            Api.Create(url).StartAsync().Wait();
+            return new Phone.Phone();
+        }
+
+        protected PhoneTest()
+        {
+            Phone.Run(() =>
+            {
+                FileSystem.AppDataDirectory = Path.Combine(Path.GetTempPath(), "elvara-tests", Guid.NewGuid().ToString("N"));
+                Connectivity.NetworkAccess = NetworkAccess.Internet;
+                Geolocation.CurrentLocation = null;
+                CrossFingerprint.Current.Availability = FingerprintAvailability.NoSensor;
+                CrossFingerprint.Current.ScanResult = FingerprintAuthenticationResultStatus.Succeeded;
+                CrossCalendars.Current.Calendars.Clear();
+                Phone.Answers.Clear();
+                Phone.GrantedPermissions.Clear();
+                Phone.GrantOnRequest = false;
+                Phone.InstalledApps.Clear();
+                Phone.PicturePath = null;
+                Phone.Toasts.Clear();
+                Phone.OpenedLinks.Clear();
+                Phone.Alerts.Clear();
+                Phone.Launches.Clear();
+                Phone.Notifications.Clear();
+                Phone.Crashes.Clear();
+            });
+        }
+
+        /// <summary>
+        /// Waits until a page of this type is shown, and returns the newest one.
+        /// </summary>
+        protected T Shown<T>() where T : Page
+        {
+            Assert.True(Phone.WaitFor(() => Phone.ShownPages().OfType<T>().Any()), typeof(T).Name + " is not shown");
+            return Phone.Run(() => Phone.ShownPages().OfType<T>().Last());
+        }
+
+        protected void Until(Func<bool> condition, string what)
+        {
+            Assert.True(Phone.WaitFor(condition), what);
+        }
+
+        protected void Tap(Button button) => Phone.Run(() => ((IButtonController)button).SendClicked());
+
+        protected void Tap(ImageButton button) => Phone.Run(() => ((IButtonController)button).SendClicked());
+
+        protected void Type(InputView input, string text) => Phone.Run(() => input.Text = text);
+
+        protected void Select(ListView list, object item) => Phone.Run(() => list.SelectedItem = item);
+
+        /// <summary>
+        /// The views of the list's row for this item, built as its renderer would build them.
+        /// </summary>
+        protected View Row(ListView list, object item)
+        {
+            return Phone.Run(() =>
+            {
+                var cell = (ViewCell)list.ItemTemplate.CreateContent();
+                cell.BindingContext = item;
+                cell.Parent = list;
+                return cell.View;
+            });
+        }
+
+        protected static T Find<T>(Element root, Func<T, bool> match = null) where T : Element
+        {
+            if (root is T found && (match == null || match(found)))
+                return found;
+            return ((IElementController)root).LogicalChildren.Select(child => Find(child, match)).FirstOrDefault(e => e != null);
+        }
+
+        protected static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        protected void NoCrash()
+        {
+            Assert.Empty(Phone.Crashes);
+        }
+    }
+}
