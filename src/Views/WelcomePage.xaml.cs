@@ -328,8 +328,8 @@ namespace ElvaRa.Views
 
         private void SeeAllProvidersButton_Clicked(object sender, EventArgs e)
         {
-            // Menu id 6 is the full provider list.
-            RootPage.NavigateFromMenu(6, true);
+            // Menu id 28 is the full provider list.
+            RootPage.NavigateFromMenu(28, true);
         }
 
         private async void Share_Clicked(object sender, EventArgs e)
