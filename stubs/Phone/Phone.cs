@@ -78,6 +78,13 @@ namespace ElvaRa.Phone
             {
                 shown = new List<Page>();
                 App = new App();
+                App.PropertyChanged += (sender, e) =>
+                {
+                    // A new main page replaces everything shown, modal pages included.
+                    if (e.PropertyName == nameof(Application.MainPage))
+                        while (App.MainPage.Navigation.ModalStack.Count > 0)
+                            App.MainPage.Navigation.PopModalAsync(false);
+                };
                 if (link != null)
                     App.SendOnAppLinkRequestReceived(new Uri(link));
                 App.SendStart();

@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using ElvaRa.Server;
+using ElvaRa.Views;
 using Plugin.Calendars;
 using Plugin.Fingerprint;
 using Plugin.Fingerprint.Abstractions;
@@ -68,6 +69,23 @@ namespace ElvaRa.Tests
         {
             Assert.True(Phone.WaitFor(() => Phone.ShownPages().OfType<T>().Any()), typeof(T).Name + " is not shown");
             return Phone.Run(() => Phone.ShownPages().OfType<T>().Last());
+        }
+
+        /// <summary>
+        /// Opens SignInPage from the menu, unless it is shown, and signs in with these credentials.
+        /// </summary>
+        protected SignInPage SignIn(string email, string password)
+        {
+            if (!Phone.Run(() => Phone.ShownPages().OfType<SignInPage>().Any()))
+            {
+                var menu = Shown<MenuPage>();
+                Phone.Run(() => menu.SignInAsync(null, null));
+            }
+            var page = Shown<SignInPage>();
+            Type(page.FindByName<Entry>("txtUserEmail"), email);
+            Type(page.FindByName<Entry>("txtUserPas"), password);
+            Tap(Find<Button>(page, b => b.Text == "LogIn"));
+            return page;
         }
 
         protected void Until(Func<bool> condition, string what)

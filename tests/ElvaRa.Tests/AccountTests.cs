@@ -1,0 +1,109 @@
+using System;
+using System.IO;
+using System.Linq;
+using ElvaRa.Helpers;
+using ElvaRa.Models;
+using ElvaRa.ViewModels;
+using ElvaRa.Views;
+using Xamarin.Forms;
+using Xunit;
+
+namespace ElvaRa.Tests
+{
+    public class AccountTests : PhoneTest
+    {
+        Page Top => Phone.Run(() => Phone.ShownPages().FirstOrDefault());
+
+        CreateAccountPage Register(string email, string answer)
+        {
+            Phone.Answers.Enqueue(answer);
+            Phone.Launch();
+            var menu = Shown<MenuPage>();
+            Phone.Run(() => menu.SignInAsync(null, null));
+            Tap(Find<Button>(Shown<SignInPage>(), b => b.Text == "Sign Up"));
+            var registration = Shown<RegistrationPage>();
+            Type(registration.FindByName<Entry>("emailtxt"), email);
+            Type(registration.FindByName<Entry>("passwordtxt"), "Secret#1");
+            Type(registration.FindByName<Entry>("repasswordtxt"), "Secret#1");
+            Tap(registration.FindByName<Button>("signupbtn"));
+            var create = Shown<CreateAccountPage>();
+            Until(() => Application.Current.Properties.ContainsKey("access_token") && Phone.Alerts.Count == 1, "the new account signed in and asked");
+            return create;
+        }
+
+        void FindMe(CreateAccountPage page, string lastName, DateTime birth, string ssnField, string ssn)
+        {
+            Type(page.FindByName<Entry>("LNameText"), lastName);
+            Phone.Run(() => page.FindByName<DatePicker>("DOBText").Date = birth);
+            if (ssn != null)
+                Type(page.FindByName<Entry>(ssnField), ssn);
+            Tap(Find<Button>(page, b => b.Text == "Find Me"));
+        }
+
+        [Fact]
+        public void ANewAccountMatchesItsPatientRecordAndOpensTheProfile()
+        {
+            var create = Register("sam.oneil@example.org", "No");
+            Assert.True(create.FindByName<Frame>("FullSSN").IsVisible);
+
+            FindMe(create, "o'neil", new DateTime(1975, 9, 30), "FullSSNText", "987650321");
+            var profile = Shown<MyProfile>();
+            Assert.Contains("Match Found!", Phone.Toasts);
+            Assert.Equal("Sam", Phone.Run(() => new Database("RALVEVAN").GetItems<Profile>().Single().fst_nm));
+            Assert.True(profile.FindByName<Button>("skipbton").IsVisible);
+
+            Tap(profile.FindByName<Button>("skipbton"));
+            Until(() => Top is MainPage, "the main page");
+            NoCrash();
+        }
+
+        [Fact]
+        public void TheLastFourMatchOrNotAndAnEmptySsnDoesNothing()
+        {
+            var create = Register("someone@example.org", "Yes");
+            Assert.True(create.FindByName<Frame>("Last4SSN").IsVisible);
+
+            FindMe(create, "Jones", new DateTime(1980, 4, 12), "SSNText", null);
+            FindMe(create, "Jones", new DateTime(1980, 4, 13), "SSNText", "6789");
+            Until(() => Phone.Toasts.Contains("No Match Found"), "no match");
+            FindMe(create, "Jones", new DateTime(1980, 4, 12), "SSNText", "6789");
+            Shown<MyProfile>();
+            Assert.Equal(new[] { "No Match Found", "Match Found!" }, Phone.Toasts);
+        }
+
+        [Fact]
+        public void MyProfileShowsTheStoredProfileByNameAndThePickedPicture()
+        {
+            Phone.PicturePath = Path.GetTempFileName();
+            Phone.Launch();
+            SignIn("pat.jones@example.org", "Heart#2024");
+            Until(() => Top is MainPage, "signed in");
+            var menu = Shown<MenuPage>();
+            Phone.Run(() => menu.MyProfile(null, null));
+            var page = Shown<MyProfile>();
+
+            string Shows(string entry) => Phone.Run(() => page.FindByName<Entry>(entry).Text);
+            Assert.Equal(("Female", "Caucasian", "Divorced", "LA"), (Shows("genderEntry"), Shows("raceEntry"), Shows("msEntry"), Shows("stateEntry")));
+            Assert.Equal("5551234567", ((MyProfileViewModel)page.BindingContext).concatohone);
+
+            Tap(page.FindByName<ImageButton>("profilepic"));
+            Until(() => page.Content is Image, "the picked picture");
+            NoCrash();
+        }
+
+        [Fact]
+        public void ACodeOutsideItsListLeavesItsPickerEmptyAndTheFirstOfTwoEqualCodesWins()
+        {
+            Phone.Run(() =>
+            {
+                var database = new Database("RALVEVAN");
+                database.CreateTable<Profile>();
+                database.SaveItem(new Profile { rac_cd = 99999, mry_sta_cd = 2298 });
+            });
+            var viewModel = Phone.Run(() => new MyProfileViewModel());
+
+            Assert.Null(viewModel.raceindex);
+            Assert.Same(viewModel.MaritalStatuses[3], viewModel.maritalindex);
+        }
+    }
+}
