@@ -33,9 +33,11 @@ namespace ElvaRa.ViewModels
 
         public void updatelist()
         {
-            // Fetched in the background; the whole collection is replaced and then announced.
+            // Fetched in the background, after the locations the wait times are joined to; the
+            // whole collection is replaced and then announced.
             Task.Run(async () =>
             {
+                GetLoctionData.start_get();
                 ExpressCareList = await GetLoctionData.start_getWaitTimes();
                 OnPropertyChanged("ExpressCareList");
             });

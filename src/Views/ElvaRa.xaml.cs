@@ -64,8 +64,10 @@ namespace ElvaRa.Views
 
             base.OnAppearing();
 
-            // Called on every appearance after the visit is tracked, not once at construction.
+            // Called on every appearance after the visit is tracked, not once at construction;
+            // the list and pins are then built again from the fresh download.
             GetLoctionData.start_get();
+            BindingContext = new LocationViewModel();
         }
 
         public void LoadDetail(object sender, EventArgs args)
