@@ -19,6 +19,7 @@ namespace ElvaRa.Phone
     {
         readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         readonly Thread mainThread;
+        readonly Queue<(string[], Action<string>)> pending = new Queue<(string[], Action<string>)>();
         List<Page> shown = new List<Page>();
 
         public static Phone Current { get; private set; }
@@ -77,6 +78,8 @@ namespace ElvaRa.Phone
             Run(() =>
             {
                 shown = new List<Page>();
+                lock (pending)
+                    pending.Clear();
                 App = new App();
                 App.PropertyChanged += (sender, e) =>
                 {
@@ -222,23 +225,33 @@ namespace ElvaRa.Phone
             lock (Alerts)
                 Alerts.Add(question);
             Print($"alert: {question} [{string.Join(" | ", choices)}]");
+            lock (pending)
+                pending.Enqueue((choices, answer));
             if (Answers.TryDequeue(out var given))
-            {
-                Print("answer: " + given);
-                Post(() => answer(given));
-            }
+                Answer(given);
             else if (!Console.IsInputRedirected)
+                Task.Run(() => Answer(Console.ReadLine()?.Trim()));
+        }
+
+        /// <summary>
+        /// Answers the oldest open alert with a button's text or number; with none open, the
+        /// answer waits for the next alert.
+        /// </summary>
+        public void Answer(string given)
+        {
+            (string[] Choices, Action<string> Answer) alert;
+            lock (pending)
             {
-                Task.Run(() =>
+                if (pending.Count == 0)
                 {
-                    var line = Console.ReadLine()?.Trim();
-                    Post(() => answer(int.TryParse(line, out var n) && n > 0 && n <= choices.Length ? choices[n - 1] : line));
-                });
+                    Answers.Enqueue(given);
+                    return;
+                }
+                alert = pending.Dequeue();
             }
-            else
-            {
-                Post(() => answer(null));
-            }
+            var choice = int.TryParse(given, out var n) && n > 0 && n <= alert.Choices.Length ? alert.Choices[n - 1] : given;
+            Print("answer: " + choice);
+            Post(() => alert.Answer(choice));
         }
     }
 }
