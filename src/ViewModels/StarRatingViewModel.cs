@@ -107,7 +107,7 @@ namespace ElvaRa.ViewModels
         public StarRatingViewModel()
         {
             //Commands
-            SubmitResults = new Command(submitresults);
+            SubmitResults = new Command(() => submitresults());
 
         }
 
@@ -120,11 +120,11 @@ namespace ElvaRa.ViewModels
             return (value ?? "").Replace("'", "''");
         }
 
-        public void submitresults()
+        public System.Threading.Tasks.Task submitresults()
         {
             // Runs off the UI thread, so the toast below has to be marshalled back to the main
             // thread.
-            System.Threading.Tasks.Task.Run(async () =>
+            return System.Threading.Tasks.Task.Run(async () =>
             {
                 SurveySubmission results = new SurveySubmission
                 {

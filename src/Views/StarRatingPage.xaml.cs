@@ -54,9 +54,9 @@ namespace ElvaRa.Views
             vm.SelectedRating = Convert.ToInt32(e);
         }
 
-        void btnSubmit_Clicked(System.Object sender, System.EventArgs e)
+        async void btnSubmit_Clicked(System.Object sender, System.EventArgs e)
         {
-            vm.SubmitResults.Execute(null);
+            await vm.submitresults();
 
             // The survey menu entry is hidden only when no surveys remain pending after
             // submitting.
