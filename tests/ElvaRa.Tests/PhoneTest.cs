@@ -67,8 +67,9 @@ namespace ElvaRa.Tests
         /// </summary>
         protected T Shown<T>() where T : Page
         {
-            Assert.True(Phone.WaitFor(() => Phone.ShownPages().OfType<T>().Any()), typeof(T).Name + " is not shown");
-            return Phone.Run(() => Phone.ShownPages().OfType<T>().Last());
+            T page = null;
+            Assert.True(Phone.WaitFor(() => (page = Phone.ShownPages().OfType<T>().LastOrDefault()) != null), typeof(T).Name + " is not shown");
+            return page;
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace ElvaRa.Tests
         public void ACaseIsFollowedListedSharedAndUnfollowed()
         {
             var page = Open();
-            Assert.True(page.FindByName<ContentView>("Overlay").IsVisible);
+            Until(() => page.FindByName<ContentView>("Overlay").IsVisible, "the form");
 
             Follow(page, "1001");
             Until(() => ViewModel(page).SurgeryList?.Count == 1 && !page.FindByName<ContentView>("Overlay").IsVisible, "the followed case");
