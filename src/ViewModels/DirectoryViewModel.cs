@@ -175,6 +175,7 @@ namespace ElvaRa.ViewModels
                     DaptDirsOriginal.Add(c);
                 }
                 UpdateList(SelectedSegment);
+                OnPropertyChanged("Dirs");
             });
 
         public ICommand RefreshCommand =>
