@@ -25,7 +25,6 @@ namespace Plugin.Calendars.Abstractions
 
     public class CalendarEventReminder
     {
-        public TimeSpan TimeBefore { get; set; } = TimeSpan.FromMinutes(15);
     }
 
     public interface ICalendars

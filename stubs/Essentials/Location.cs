@@ -19,10 +19,7 @@ namespace Xamarin.Essentials
     {
         public GeolocationRequest(GeolocationAccuracy accuracy)
         {
-            DesiredAccuracy = accuracy;
         }
-
-        public GeolocationAccuracy DesiredAccuracy { get; set; }
     }
 
     public class Location

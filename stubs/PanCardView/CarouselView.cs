@@ -30,7 +30,7 @@ namespace PanCardView
             set => SetValue(SelectedIndexProperty, value);
         }
 
-        public object SelectedItem => ItemsSource != null && SelectedIndex < ItemsSource.Count ? ItemsSource[SelectedIndex] : null;
+        object SelectedItem => ItemsSource != null && SelectedIndex < ItemsSource.Count ? ItemsSource[SelectedIndex] : null;
 
         public bool IsAutoInteractionRunning { get; set; }
         public double VerticalSwipeThresholdDistance { get; set; }
