@@ -1,7 +1,7 @@
 // The phone stand-in: it does what the phone's own half of the app and its renderers would do.
 // It runs the app's main thread, sends the page lifecycle as pages are shown and hidden, answers
 // alerts and action sheets from its settings or standard input, and prints what the user would
-// see: each page shown, alert, toast, opened link and notification.
+// see: each page shown, alert, toast, opened link, launched app and notification.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -169,8 +169,7 @@ namespace ElvaRa.Phone
 
         public void Print(string line)
         {
-            lock (Alerts)
-                Console.WriteLine(line);
+            Console.WriteLine(line);
         }
 
         public void Open(string link)
