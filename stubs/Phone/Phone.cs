@@ -22,7 +22,7 @@ namespace ElvaRa.Phone
         readonly Queue<(string[], Action<string>)> pending = new Queue<(string[], Action<string>)>();
         List<Page> shown = new List<Page>();
 
-        public static Phone Current { get; private set; }
+        public static new Phone Current { get; private set; }
 
         public App App { get; private set; }
 
