@@ -47,6 +47,9 @@ namespace ElvaRa.Tests
             Assert.False(Phone.Run(() => new SettingsViewModel()).ParkingNotificationsEnabled);
 
             Tap(page.FindByName<Button>("employeebtn"));
+            Tap(Find<ImageButton>(Shown<EmployeeSignInPage>()));
+            Until(() => Current == page, "closed");
+            Tap(page.FindByName<Button>("employeebtn"));
             var signIn = Shown<EmployeeSignInPage>();
             SignInEmployee(signIn, "wrong");
             Until(() => Phone.Toasts.Contains("LogIn Failed"), "the failed sign-in");
@@ -75,7 +78,7 @@ namespace ElvaRa.Tests
             var viewModel = (DirectoryViewModel)directory.BindingContext;
             Until(() => Current == directory && directory.FindByName<ListView>("DirectoryListView").ItemsSource is System.Collections.IList rows && rows.Count == 4, "the staff listed");
             Assert.Equal(new[] { "Baker", "Brooks", "Castro", "Doe" }, viewModel.Dirs.Select(d => d.LastName));
-            Assert.Equal("AB", viewModel.Dirs[0].Initials);
+            Assert.Equal(("AB", "#096b96", "#084d6b", "#0c8bc2"), (viewModel.Dirs[0].Initials, viewModel.Dirs[1].IconColor, viewModel.Dirs[2].IconColor, viewModel.Dirs[3].IconColor));
 
             Phone.Run(() => directory.FindByName<SearchBar>("searchbar").Text = "jane");
             Assert.Equal(new[] { "Doe" }, viewModel.Dirs.Select(d => d.LastName));

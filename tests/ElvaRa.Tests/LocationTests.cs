@@ -40,10 +40,12 @@ namespace ElvaRa.Tests
             var list = page.FindByName<ListView>("ListLocationItems");
             var south = viewModel.Locations.Last();
             var row = Row(list, south);
+            Tap(Find<Button>(row, b => b.Text == south.PhoneNumber));
+            Tap(Find<Button>(row, b => b.Text == null));
             Tap(Find<Button>(row, b => b.Text == "Directions"));
             Tap(Find<Button>(row, b => b.Text == "Location Details"));
             Until(() => Current is LocationDetailPage detail && detail.BindingContext == south, "the row's details");
-            Assert.Contains("geo:0,0?q=35%20South%20Road%2C%20Example%20Town%2C%20LA%2000504%2C%20USA(Express%20Care%20South)&mode=Driving", Phone.OpenedLinks);
+            Assert.Equal(new[] { "tel:5550100400", "tel:5550100400", "geo:0,0?q=35%20South%20Road%2C%20Example%20Town%2C%20LA%2000504%2C%20USA(Express%20Care%20South)&mode=Driving" }, Phone.OpenedLinks);
             Phone.Run(() => Main.Detail.Navigation.PopAsync());
             Select(list, viewModel.Locations[0]);
             Until(() => Current is LocationDetailPage detail && detail.BindingContext == viewModel.Locations[0], "the selected row's details");
@@ -60,12 +62,13 @@ namespace ElvaRa.Tests
             Phone.Run(() => Main.Detail.Navigation.PushAsync(page));
             Shown<LocationDetailPage>();
 
+            Tap(Find<Button>(page, b => b.Text == "5550100000"));
             Tap(page.FindByName<ImageButton>("IconImage"));
             Tap(Find<Button>(page, b => b.Text == "5550100001"));
             Tap(page.FindByName<ImageButton>("IconImage2"));
             Tap(Find<Button>(page, b => b.Text == "GET DIRECTIONS"));
 
-            Assert.Equal(new[] { "tel:5550100000", "tel:5550100001", "tel:5550100001" }, Phone.OpenedLinks.Take(3));
+            Assert.Equal(new[] { "tel:5550100000", "tel:5550100000", "tel:5550100001", "tel:5550100001" }, Phone.OpenedLinks.Take(4));
             Assert.StartsWith("geo:0,0?q=100%20Main%20Street", Phone.OpenedLinks.Last());
         }
 

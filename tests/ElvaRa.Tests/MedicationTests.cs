@@ -90,6 +90,13 @@ namespace ElvaRa.Tests
             Assert.Empty(Phone.Notifications);
             Assert.False(Phone.Run(() => new Database("Prescription").GetItems<Prescription>()).Single().hasReminder);
             Assert.Equal(new[] { "Lisinopril  added", "Reminder has been saved", "Reminder has been deleted" }, Phone.Toasts);
+
+            Type(frequency, "30");
+            Tap(page.FindByName<Button>("saveBtn"));
+            Phone.Run(() => page.Navigation.PopAsync());
+            var list = Shown<MyPrescriptionsPage>();
+            Tap(Find<ImageButton>(Row(list.FindByName<ListView>("MedCollection"), ViewModel(list).Prescriptions.Single())));
+            Assert.Empty(Phone.Notifications);
         }
 
         [Fact]
