@@ -30,9 +30,7 @@ namespace ElvaRa.Tests
         [Fact]
         public void MyAllergiesPageAddsEditsAndRemovesThroughItsForms()
         {
-            Phone.Launch();
-            Phone.Run(() => ((MainPage)Application.Current.MainPage).NavigateFromMenu(21));
-            var page = Shown<MyAllergiesPage>();
+            var page = Open<MyAllergiesPage>(MenuItemType.Allergies);
             Assert.True(page.FindByName<StackLayout>("Overlay").IsVisible);
 
             Type(page.FindByName<Entry>("PrescriptionDescription"), "Latex");

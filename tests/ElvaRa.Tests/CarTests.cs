@@ -12,13 +12,10 @@ namespace ElvaRa.Tests
 {
     public class CarTests : PhoneTest
     {
-        MyCarPage Open()
+        MyCarPage OpenWithPermission()
         {
             Phone.GrantedPermissions.Add("location");
-            Phone.Launch();
-            Shown<WelcomePage>();
-            Phone.Run(() => ((MainPage)Application.Current.MainPage).NavigateFromMenu((int)MenuItemType.Car));
-            return Shown<MyCarPage>();
+            return Open<MyCarPage>(MenuItemType.Car);
         }
 
         void Press(MyCarPage page, string icon) => Tap(Find<ImageButton>(page, b => ((FileImageSource)b.Source).File == icon));
@@ -27,7 +24,7 @@ namespace ElvaRa.Tests
         public void TheCarsSpotIsSavedShownAfterARestartNavigatedToAndRemoved()
         {
             Phone.Run(() => Geolocation.CurrentLocation = new Location(30.45, -91.18));
-            var page = Open();
+            var page = OpenWithPermission();
             var map = page.FindByName<BindableMap>("MyMap");
             Until(() => map.VisibleRegion?.Center.Latitude == 30.45, "centred on the phone");
 
@@ -37,7 +34,7 @@ namespace ElvaRa.Tests
             Assert.Equal(30.45, Preferences.Get("ParkLatitude", 0.0));
 
             Phone.Run(() => Geolocation.CurrentLocation = new Location(30.40, -91.10));
-            page = Open();
+            page = OpenWithPermission();
             map = page.FindByName<BindableMap>("MyMap");
             Assert.True(((MyCarViewModel)page.BindingContext).isSaved);
             Assert.Equal((30.45, -91.18), (map.Pins.Single().Position.Latitude, map.Pins.Single().Position.Longitude));
@@ -55,7 +52,7 @@ namespace ElvaRa.Tests
         {
             Preferences.Set("ParkLatitude", 30.393710);
             Preferences.Set("ParkLongitude", -91.094789);
-            var page = Open();
+            var page = OpenWithPermission();
             var viewModel = (MyCarViewModel)page.BindingContext;
             Assert.False(viewModel.isSaved);
             Assert.Equal(-1.0, Preferences.Get("ParkLatitude", -1.0));

@@ -13,18 +13,6 @@ namespace ElvaRa.Tests
 {
     public class EmployeeTests : PhoneTest
     {
-        MainPage Main => (MainPage)Phone.Run(() => Application.Current.MainPage);
-
-        Page Current => Phone.Run(() => ((NavigationPage)Main.Detail).CurrentPage);
-
-        T Open<T>(MenuItemType id) where T : Page
-        {
-            Phone.Launch();
-            Shown<WelcomePage>();
-            Phone.Run(() => Main.NavigateFromMenu((int)id));
-            return Shown<T>();
-        }
-
         void SignInEmployee(EmployeeSignInPage page, string password)
         {
             Type(page.FindByName<Entry>("txtUserName"), "jdoe");

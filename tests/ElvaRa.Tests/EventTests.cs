@@ -12,16 +12,6 @@ namespace ElvaRa.Tests
 {
     public class EventTests : PhoneTest
     {
-        Page Current => Phone.Run(() => ((NavigationPage)((MainPage)Application.Current.MainPage).Detail).CurrentPage);
-
-        EventsPage Open()
-        {
-            Phone.Launch();
-            Shown<WelcomePage>();
-            Phone.Run(() => ((MainPage)Application.Current.MainPage).NavigateFromMenu((int)MenuItemType.Events));
-            return Shown<EventsPage>();
-        }
-
         EventDetailPage Detail(EventsPage page, string name)
         {
             var item = ((EventPageViewModel)page.BindingContext).RALVEVANEvents.Single(e => e.EventName == name);
@@ -33,7 +23,7 @@ namespace ElvaRa.Tests
         [Fact]
         public void EventsFromTheChosenDateOpenTheirDetailsAndRegistration()
         {
-            var page = Open();
+            var page = Open<EventsPage>(MenuItemType.Events);
             var names = ((EventPageViewModel)page.BindingContext).RALVEVANEvents.Select(e => e.EventName);
             Assert.Equal(new[] { "Blood Pressure Screening", "Diabetes Support Group", "Childbirth Class", "CPR Training" }, names);
 
@@ -52,7 +42,7 @@ namespace ElvaRa.Tests
         [Fact]
         public void AnEventWithoutARegistrationLinkHidesRegister()
         {
-            var page = Open();
+            var page = Open<EventsPage>(MenuItemType.Events);
 
             Assert.False(Detail(page, "CPR Training").FindByName<Button>("Register").IsVisible);
             Assert.False(Find<Button>(Row(page.FindByName<ListView>("ListEventItems"), ((EventPageViewModel)page.BindingContext).RALVEVANEvents.Single(e => e.EventName == "Diabetes Support Group")), b => b.Text == "Register").IsVisible);
@@ -65,7 +55,7 @@ namespace ElvaRa.Tests
             Phone.Run(() => CrossCalendars.Current.Calendars.AddRange(new[] { new Calendar { Name = "Personal" }, new Calendar { Name = "Work" } }));
             Phone.Answers.Enqueue("Work");
             Phone.Answers.Enqueue("Cancel");
-            var detail = Detail(Open(), "Diabetes Support Group");
+            var detail = Detail(Open<EventsPage>(MenuItemType.Events), "Diabetes Support Group");
 
             Tap(detail.FindByName<Button>("AddToCalendar"));
             Until(() => Phone.Toasts.Contains("Event Added"), "the event added");
@@ -83,7 +73,7 @@ namespace ElvaRa.Tests
         [Fact]
         public void WithoutCalendarPermissionItAsksAgainOnlyOnceAnswered()
         {
-            var detail = Detail(Open(), "Childbirth Class");
+            var detail = Detail(Open<EventsPage>(MenuItemType.Events), "Childbirth Class");
 
             Tap(detail.FindByName<Button>("AddToCalendar"));
             Tap(detail.FindByName<Button>("AddToCalendar"));

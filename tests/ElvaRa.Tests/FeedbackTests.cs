@@ -14,23 +14,13 @@ namespace ElvaRa.Tests
 {
     public class FeedbackTests : PhoneTest
     {
-        Page Current => Phone.Run(() => ((NavigationPage)((MainPage)Application.Current.MainPage).Detail).CurrentPage);
-
-        FeedbackPage OpenFeedback()
-        {
-            Phone.Launch();
-            Shown<WelcomePage>();
-            Phone.Run(() => ((MainPage)Application.Current.MainPage).NavigateFromMenu((int)MenuItemType.Feedback));
-            return Shown<FeedbackPage>();
-        }
-
         [Fact]
         public void FeedbackFromASignedInPatientIsPostedAndThanked()
         {
             Phone.Launch();
             SignIn("pat.jones@example.org", "Heart#2024");
             Until(() => Phone.Run(() => new Database("RALVEVAN").GetItems<Profile>()).Count == 1, "the profile");
-            var page = OpenFeedback();
+            var page = Open<FeedbackPage>(MenuItemType.Feedback);
             Assert.False(page.FindByName<Frame>("frameEmail").IsVisible);
 
             Phone.Run(() => page.FindByName<Picker>("pickerType").SelectedIndex = 2);
@@ -43,7 +33,7 @@ namespace ElvaRa.Tests
 
             Tap(Find<ImageButton>(page.FindByName<MaterialFrame>("Overlay")));
             Assert.Equal("market://details?id=ElvaRa", Phone.OpenedLinks.Last());
-            Phone.Run(() => ((MainPage)Application.Current.MainPage).NavigateFromMenu((int)MenuItemType.Welcome));
+            Phone.Run(() => Main.NavigateFromMenu((int)MenuItemType.Welcome));
             Until(() => page.FindByName<Editor>("txtMessage").Text == null && !page.FindByName<MaterialFrame>("Overlay").IsVisible, "the form cleared");
             Assert.Null(page.FindByName<Picker>("pickerType").SelectedItem);
             NoCrash();
@@ -52,7 +42,7 @@ namespace ElvaRa.Tests
         [Fact]
         public void AnyMissingFieldOrAFailedPostIsToldAndNothingIsSent()
         {
-            var page = OpenFeedback();
+            var page = Open<FeedbackPage>(MenuItemType.Feedback);
             var sent = Api.Feedback.Count;
             Type(page.FindByName<Entry>("txtFirstName"), "Ana");
             Type(page.FindByName<Entry>("txtLastName"), "Ruiz");

@@ -11,10 +11,6 @@ namespace ElvaRa.Tests
 {
     public class HomeTests : PhoneTest
     {
-        MainPage Main => (MainPage)Phone.Run(() => Application.Current.MainPage);
-
-        Page Current => Phone.Run(() => ((NavigationPage)Main.Detail).CurrentPage);
-
         WelcomePage Home()
         {
             Phone.Launch();

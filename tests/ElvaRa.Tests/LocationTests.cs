@@ -13,22 +13,10 @@ namespace ElvaRa.Tests
 {
     public class LocationTests : PhoneTest
     {
-        MainPage Main => (MainPage)Phone.Run(() => Application.Current.MainPage);
-
-        Page Current => Phone.Run(() => ((NavigationPage)Main.Detail).CurrentPage);
-
-        void Open(MenuItemType id)
-        {
-            Phone.Launch();
-            Shown<WelcomePage>();
-            Phone.Run(() => Main.NavigateFromMenu((int)id));
-        }
-
         [Fact]
         public void LocationsAreDownloadedListedInOrderPinnedAndOpened()
         {
-            Open(MenuItemType.Locations);
-            var page = Shown<LocationPage>();
+            var page = Open<LocationPage>(MenuItemType.Locations);
             Until(() => ((LocationViewModel)page.BindingContext).Locations.Count == 4, "the seed's locations");
             var viewModel = (LocationViewModel)Phone.Run(() => page.BindingContext);
 
@@ -75,8 +63,7 @@ namespace ElvaRa.Tests
         [Fact]
         public void WaitTimesShowEachClinicWithItsLocationOrTheOfflineNotice()
         {
-            Open(MenuItemType.WaitTimes);
-            var page = Shown<WaitTimesPage>();
+            var page = Open<WaitTimesPage>(MenuItemType.WaitTimes);
             Until(() => ((WaitTimesViewModel)page.BindingContext).ExpressCareList?.Count == 2, "the wait times");
             var times = ((WaitTimesViewModel)page.BindingContext).ExpressCareList;
 

@@ -11,22 +11,12 @@ namespace ElvaRa.Tests
 {
     public class MedicationTests : PhoneTest
     {
-        Page Current => Phone.Run(() => ((NavigationPage)((MainPage)Application.Current.MainPage).Detail).CurrentPage);
-
-        MyPrescriptionsPage Open()
-        {
-            Phone.Launch();
-            Shown<WelcomePage>();
-            Phone.Run(() => ((MainPage)Application.Current.MainPage).NavigateFromMenu((int)MenuItemType.MyPrescriptions));
-            return Shown<MyPrescriptionsPage>();
-        }
-
         static MyPrescriptionsViewModel ViewModel(Page page) => (MyPrescriptionsViewModel)page.BindingContext;
 
         [Fact]
         public void MedicationsAreAddedWithSuggestionsEditedAndDeactivated()
         {
-            var page = Open();
+            var page = Open<MyPrescriptionsPage>(MenuItemType.MyPrescriptions);
             Assert.True(page.FindByName<StackLayout>("Overlay").IsVisible);
             var name = page.FindByName<Entry>("PrescriptionDescription");
             var suggestions = page.FindByName<ListView>("DrugListView");
@@ -62,7 +52,7 @@ namespace ElvaRa.Tests
         }
         MedReminder Reminder(out Prescription med)
         {
-            var page = Open();
+            var page = Open<MyPrescriptionsPage>(MenuItemType.MyPrescriptions);
             Type(page.FindByName<Entry>("PrescriptionDescription"), "Lisinopril");
             Tap(page.FindByName<Button>("SaveBtn"));
             med = ViewModel(page).Prescriptions.Single();
@@ -116,7 +106,7 @@ namespace ElvaRa.Tests
         [Fact]
         public void SuggestionsAreLookedUpOnlyOnAOneCharacterChange()
         {
-            var page = Open();
+            var page = Open<MyPrescriptionsPage>(MenuItemType.MyPrescriptions);
             var name = page.FindByName<Entry>("PrescriptionDescription");
 
             Type(name, "P");

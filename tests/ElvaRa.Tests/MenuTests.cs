@@ -10,10 +10,6 @@ namespace ElvaRa.Tests
 {
     public class MenuTests : PhoneTest
     {
-        MainPage Main => (MainPage)Phone.Run(() => Application.Current.MainPage);
-
-        Page Current => Phone.Run(() => ((NavigationPage)Main.Detail).CurrentPage);
-
         void TapHeader(MenuPage menu, string name)
         {
             var list = menu.FindByName<ListView>("ListViewMenu");

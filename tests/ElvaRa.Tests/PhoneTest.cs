@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using ElvaRa.Models;
 using ElvaRa.Server;
 using ElvaRa.Views;
 using Plugin.Calendars;
@@ -60,6 +61,24 @@ namespace ElvaRa.Tests
                 Phone.Notifications.Clear();
                 Phone.Crashes.Clear();
             });
+        }
+
+        protected MainPage Main => Phone.Run(() => (MainPage)Application.Current.MainPage);
+
+        /// <summary>
+        /// The page on top of the main page's detail.
+        /// </summary>
+        protected Page Current => Phone.Run(() => ((NavigationPage)Main.Detail).CurrentPage);
+
+        /// <summary>
+        /// Launches the app and opens this menu entry, as the side menu does.
+        /// </summary>
+        protected T Open<T>(MenuItemType id) where T : Page
+        {
+            Phone.Launch();
+            Shown<WelcomePage>();
+            Phone.Run(() => Main.NavigateFromMenu((int)id));
+            return Shown<T>();
         }
 
         /// <summary>

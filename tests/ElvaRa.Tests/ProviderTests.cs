@@ -9,14 +9,6 @@ namespace ElvaRa.Tests
 {
     public class ProviderTests : PhoneTest
     {
-        ProviderPage Open()
-        {
-            Phone.Launch();
-            Shown<WelcomePage>();
-            Phone.Run(() => ((MainPage)Application.Current.MainPage).NavigateFromMenu((int)MenuItemType.Providers));
-            return Shown<ProviderPage>();
-        }
-
         string[] Search(ProviderPage page, string text)
         {
             Phone.Run(() => page.FindByName<SearchBar>("searchbar").Text = text);
@@ -26,7 +18,7 @@ namespace ElvaRa.Tests
         [Fact]
         public void ProvidersAreListedByNameFilteredBookedAndCalled()
         {
-            var page = Open();
+            var page = Open<ProviderPage>(MenuItemType.Providers);
             var physicians = ((ProviderPageViewModel)page.BindingContext).RALVEVANPhysicians;
 
             Assert.Equal(new[] { "Avery Stone", "Blake Rivera", "Casey Nguyen", "Devon Patel", "Emery Cole" }, physicians.Select(p => p.PhysicianName));
@@ -44,7 +36,7 @@ namespace ElvaRa.Tests
         [Fact]
         public void TheFilterMatchesAddressesAnywhereButCityAndStateOnlyAsAPrefix()
         {
-            var page = Open();
+            var page = Open<ProviderPage>(MenuItemType.Providers);
 
             Assert.Equal(new[] { "Avery Stone", "Casey Nguyen", "Devon Patel" }, Search(page, "STREET"));
             Assert.Equal(new[] { "Devon Patel" }, Search(page, "lakes"));

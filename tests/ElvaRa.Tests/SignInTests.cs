@@ -44,13 +44,13 @@ namespace ElvaRa.Tests
         public void AProfileCallWithoutAValidTokenReturnsToSignIn()
         {
             Phone.Launch();
-            Phone.Run(() => ((MainPage)Application.Current.MainPage).NavigateFromMenu((int)MenuItemType.MyProfile));
+            Phone.Run(() => Main.NavigateFromMenu((int)MenuItemType.MyProfile));
             Until(() => Phone.ShownPages().FirstOrDefault() is SignInPage, "sign-in without a token");
             Assert.Equal(new[] { Expired }, Phone.Toasts);
 
             Phone.Launch();
             Phone.Run(() => Application.Current.Properties["access_token"] = "unknown");
-            Phone.Run(() => ((MainPage)Application.Current.MainPage).NavigateFromMenu((int)MenuItemType.MyProfile));
+            Phone.Run(() => Main.NavigateFromMenu((int)MenuItemType.MyProfile));
             Until(() => Phone.ShownPages().FirstOrDefault() is SignInPage && Phone.Toasts.Count == 2, "sign-in with an unknown token");
         }
 

@@ -12,12 +12,9 @@ namespace ElvaRa.Tests
 {
     public class SurgeryTests : PhoneTest
     {
-        SurgeryListPage Open()
+        SurgeryListPage OpenTracker()
         {
-            Phone.Launch();
-            Shown<WelcomePage>();
-            Phone.Run(() => ((MainPage)Application.Current.MainPage).NavigateFromMenu((int)MenuItemType.SurgeryTracker));
-            var page = Shown<SurgeryListPage>();
+            var page = Open<SurgeryListPage>(MenuItemType.SurgeryTracker);
             Until(() => ((SurgeryListViewModel)page.BindingContext).SurgeryList != null, "the followed cases");
             return page;
         }
@@ -37,7 +34,7 @@ namespace ElvaRa.Tests
         [Fact]
         public void ACaseIsFollowedListedSharedAndUnfollowed()
         {
-            var page = Open();
+            var page = OpenTracker();
             Until(() => page.FindByName<ContentView>("Overlay").IsVisible, "the form");
 
             Follow(page, "1001");
@@ -62,7 +59,7 @@ namespace ElvaRa.Tests
         [Fact]
         public void TheFormNamesTheFirstMissingFieldAndAnUnknownNumber()
         {
-            var page = Open();
+            var page = OpenTracker();
 
             Tap(page.FindByName<Button>("btnSubmit"));
             Type(page.FindByName<Entry>("txtSurgeryNumber"), "1001");
@@ -84,7 +81,7 @@ namespace ElvaRa.Tests
         [Fact]
         public void ACaseNotFollowedAsksToBeFollowedAndTheFormOpensAndCloses()
         {
-            var page = Open();
+            var page = OpenTracker();
             Follow(page, "1002");
             Until(() => ViewModel(page).SurgeryList?.Count == 1, "the first case");
             var other = Phone.Run(() => GetParagonData.start_getSurgerySearch("1003")).Result.Single();
