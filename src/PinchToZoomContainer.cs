@@ -6,7 +6,7 @@ namespace ElvaRa
 {
     public class PinchToZoomContainer : ContentView
     {
-        double currentScale;
+        double currentScale = 1;
         double startScale;
         double xOffset = 0;
         double yOffset = 0;

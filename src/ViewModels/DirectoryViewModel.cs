@@ -213,8 +213,7 @@ namespace ElvaRa.ViewModels
                 }
 
                 // The department fetch runs after the person fetch whatever the result of the
-                // first. Dirs is not rebuilt here, so new department rows appear only after the
-                // next search or segment change.
+                // first, and Dirs is rebuilt after it as after the person fetch.
                 if (await GetEmployeeData.start_getDepartDirectoryAsync())
                 {
                     DaptDirsOriginal.Clear();
@@ -237,6 +236,8 @@ namespace ElvaRa.ViewModels
 
                         DaptDirsOriginal.Add(c);
                     }
+                    UpdateList(SelectedSegment);
+                    OnPropertyChanged("Dirs");
                 }
                 // This runs whether or not either fetch succeeded, so the pull-to-refresh spinner
                 // always stops.

@@ -87,6 +87,7 @@ namespace ElvaRa.ViewModels
             // throws.
             var y = Prescriptions.Where(x => x.Id == Med.Id).FirstOrDefault();
             var i = Prescriptions.IndexOf(y);
+            Med.hasReminder = Prescriptions[i].hasReminder;
             Prescriptions[i] = Med;
             database.SaveItem(Med);
             OnPropertyChanged("Prescriptions");

@@ -81,8 +81,15 @@ namespace ElvaRa.Tests
             Select(directory.FindByName<ListView>("DirectoryListView"), radiology);
             Assert.Equal("tel:5550100201", Phone.OpenedLinks.Last());
 
+            Phone.Run(() =>
+            {
+                new Database("RALVEVAN").DeleteAll<Department>();
+                viewModel.UpdateCommand.Execute(null);
+            });
+            Assert.Empty(viewModel.Dirs);
             Phone.Run(() => directory.FindByName<ListView>("DirectoryListView").RefreshCommand.Execute(null));
             Until(() => !viewModel.isRefreshing, "refreshed");
+            Assert.Equal(new[] { "Cardiology", "Laboratory", "Radiology" }, viewModel.Dirs.Select(d => d.LastName));
             NoCrash();
         }
 

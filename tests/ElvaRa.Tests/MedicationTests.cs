@@ -85,6 +85,10 @@ namespace ElvaRa.Tests
             Tap(page.FindByName<Button>("saveBtn"));
             Phone.Run(() => page.Navigation.PopAsync());
             var list = Shown<MyPrescriptionsPage>();
+            Select(list.FindByName<ListView>("MedCollection"), ViewModel(list).Prescriptions.Single());
+            Tap(list.FindByName<Button>("UpdateBtn"));
+            Assert.True(ViewModel(list).Prescriptions.Single().hasReminder);
+            Assert.True(Phone.Run(() => new Database("Prescription").GetItems<Prescription>()).Single().hasReminder);
             Tap(Find<ImageButton>(Row(list.FindByName<ListView>("MedCollection"), ViewModel(list).Prescriptions.Single())));
             Assert.Empty(Phone.Notifications);
         }

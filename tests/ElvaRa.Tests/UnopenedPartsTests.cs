@@ -76,6 +76,17 @@ namespace ElvaRa.Tests
                 pinch.SendPinch(container, 0.1, new Point(0.5, 0.5));
             });
             Assert.Equal((1, 0, 0), (content.Scale, content.TranslationX, content.TranslationY));
+
+            // A new container's first pinch counts from the content's natural scale.
+            var fresh = Phone.Run(() => new PinchToZoomContainer { Content = new BoxView() });
+            var first = (IPinchGestureController)fresh.GestureRecognizers.OfType<PinchGestureRecognizer>().Single();
+            Phone.Run(() =>
+            {
+                first.SendPinchStarted(fresh, new Point(0, 0));
+                first.SendPinch(fresh, 1.2, new Point(0, 0));
+                first.SendPinch(fresh, 1.25, new Point(0, 0));
+            });
+            Assert.Equal(1.45, fresh.Content.Scale, 9);
         }
     }
 }
