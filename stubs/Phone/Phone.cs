@@ -26,6 +26,11 @@ namespace ElvaRa.Phone
 
         public App App { get; private set; }
 
+        /// <summary>
+        /// The data folder the running app was launched on, where its properties are kept.
+        /// </summary>
+        public string DataFolder { get; private set; }
+
         // Settings: what the phone and its user answer.
         public ConcurrentQueue<string> Answers { get; } = new ConcurrentQueue<string>();
         public HashSet<string> GrantedPermissions { get; } = new HashSet<string>();
@@ -51,6 +56,7 @@ namespace ElvaRa.Phone
             Device.Info = new PhoneDeviceInfo();
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
+            DependencyService.Register<IDeserializer, PropertiesFile>();
             DependencyService.Register<IToastMessage, Toast>();
             DependencyService.Register<ILaunchApp, LaunchApp>();
             DependencyService.Register<IExternalMaps, ExternalMaps>();
@@ -71,12 +77,15 @@ namespace ElvaRa.Phone
         public bool OnMainThread => Thread.CurrentThread == mainThread;
 
         /// <summary>
-        /// Creates the app and starts it, handing it the link that opened it, if any.
+        /// Sends the running app, if any, to sleep, which saves its properties; then creates the
+        /// app and starts it, handing it the link that opened it, if any.
         /// </summary>
         public void Launch(string link = null)
         {
             Run(() =>
             {
+                App?.SendSleep();
+                DataFolder = Xamarin.Essentials.FileSystem.AppDataDirectory;
                 shown = new List<Page>();
                 lock (pending)
                     pending.Clear();

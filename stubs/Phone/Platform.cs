@@ -1,6 +1,8 @@
 // The phone stand-in's platform services: what Xamarin.Forms asks of a real phone (main thread,
-// timers, named sizes, opening links), answered here on this machine as an Android phone.
+// timers, named sizes, opening links, keeping the app's properties), answered here on this
+// machine as an Android phone.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Reflection;
@@ -8,6 +10,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -101,6 +104,30 @@ namespace ElvaRa.Phone
         public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
 
         public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
+    }
+
+    /// <summary>
+    /// The app's properties (Application.Properties: strings and booleans), kept as JSON in a file
+    /// of the data folder the running app was launched on.
+    /// </summary>
+    class PropertiesFile : IDeserializer
+    {
+        static string FilePath => Path.Combine(Phone.Current.DataFolder, "properties.json");
+
+        public Task<IDictionary<string, object>> DeserializePropertiesAsync()
+        {
+            IDictionary<string, object> properties = File.Exists(FilePath)
+                ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FilePath), new JsonSerializerSettings { DateParseHandling = DateParseHandling.None })
+                : new Dictionary<string, object>();
+            return Task.FromResult(properties);
+        }
+
+        public Task SerializePropertiesAsync(IDictionary<string, object> properties)
+        {
+            Directory.CreateDirectory(Phone.Current.DataFolder);
+            File.WriteAllText(FilePath, JsonConvert.SerializeObject(properties));
+            return Task.CompletedTask;
+        }
     }
 
     class PhoneTicker : Ticker

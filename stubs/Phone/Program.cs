@@ -40,6 +40,8 @@ namespace ElvaRa.Phone
                 phone.Answers.Enqueue(answer);
 
             phone.Launch(args.FirstOrDefault());
+            // Stopping the phone closes the app: it goes to sleep and saves its properties.
+            Console.CancelKeyPress += (sender, e) => phone.Run(() => phone.App.SendSleep());
             Thread.Sleep(Timeout.Infinite);
         }
     }

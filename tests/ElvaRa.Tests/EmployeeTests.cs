@@ -54,6 +54,21 @@ namespace ElvaRa.Tests
         }
 
         [Fact]
+        public void TheParkingSwitchAndThePatientsTokenOutlastARelaunch()
+        {
+            Phone.Launch();
+            SignIn("pat.jones@example.org", "Heart#2024");
+            Until(() => Phone.ShownPages().FirstOrDefault() is MainPage && Application.Current.Properties.ContainsKey("access_token"), "signed in");
+            var token = Phone.Run(() => Application.Current.Properties["access_token"]);
+
+            var settings = Open<SettingsPage>(MenuItemType.Settings);
+            Phone.Run(() => Find<Switch>(settings).IsToggled = false);
+            Assert.False(Find<Switch>(Open<SettingsPage>(MenuItemType.Settings)).IsToggled);
+            Assert.Equal(token, Phone.Run(() => Application.Current.Properties["access_token"]));
+            NoCrash();
+        }
+
+        [Fact]
         public void TheDirectorySendsAnUnknownUserToSignInThenListsSearchesAndDials()
         {
             var signIn = Open<EmployeeSignInPage>(MenuItemType.CorpDir);
