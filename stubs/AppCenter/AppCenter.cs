@@ -11,15 +11,23 @@ namespace Microsoft.AppCenter
 {
     public static class AppCenter
     {
+        static readonly object gate = new object();
+
+        /// <summary>
+        /// Callers on several threads at once get the same id.
+        /// </summary>
         public static Task<Guid?> GetInstallIdAsync()
         {
-            var file = Path.Combine(FileSystem.AppDataDirectory, "appcenter.installid");
-            if (!File.Exists(file))
+            lock (gate)
             {
-                Directory.CreateDirectory(FileSystem.AppDataDirectory);
-                File.WriteAllText(file, Guid.NewGuid().ToString());
+                var file = Path.Combine(FileSystem.AppDataDirectory, "appcenter.installid");
+                if (!File.Exists(file))
+                {
+                    Directory.CreateDirectory(FileSystem.AppDataDirectory);
+                    File.WriteAllText(file, Guid.NewGuid().ToString());
+                }
+                return Task.FromResult<Guid?>(Guid.Parse(File.ReadAllText(file)));
             }
-            return Task.FromResult<Guid?>(Guid.Parse(File.ReadAllText(file)));
         }
     }
 }

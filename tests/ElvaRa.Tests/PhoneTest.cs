@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using ElvaRa.Models;
 using ElvaRa.Server;
 using ElvaRa.Views;
@@ -35,12 +38,15 @@ namespace ElvaRa.Tests
             var url = "http://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             Environment.SetEnvironmentVariable("BRGAPI", url);
+            DiagnosticListener.AllListeners.Subscribe(new Requests());
             Api.Create(url).StartAsync().Wait();
             return new Phone.Phone();
         }
 
         protected PhoneTest()
         {
+            // What the previous test's requests store lands in that test's own folder.
+            Settle();
             Phone.Run(() =>
             {
                 FileSystem.AppDataDirectory = Path.Combine(Path.GetTempPath(), "elvara-tests", Guid.NewGuid().ToString("N"));
@@ -61,6 +67,47 @@ namespace ElvaRa.Tests
                 Phone.Notifications.Clear();
                 Phone.Crashes.Clear();
             });
+        }
+
+        /// <summary>
+        /// Waits until no request of the app is in flight and the main thread has run what they
+        /// handed it.
+        /// </summary>
+        protected void Settle()
+        {
+            do
+            {
+                Assert.True(SpinWait.SpinUntil(() => Requests.InFlight == 0, 10000), "the requests in flight");
+                Phone.Run(() => { });
+                Thread.Sleep(50);
+            }
+            while (Requests.InFlight > 0);
+        }
+
+        /// <summary>
+        /// Counts the HTTP requests in flight.
+        /// </summary>
+        class Requests : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+        {
+            public static int InFlight;
+
+            public void OnNext(DiagnosticListener listener)
+            {
+                if (listener.Name == "HttpHandlerDiagnosticListener")
+                    listener.Subscribe(this);
+            }
+
+            public void OnNext(KeyValuePair<string, object> e)
+            {
+                if (e.Key == "System.Net.Http.Request")
+                    Interlocked.Increment(ref InFlight);
+                else if (e.Key == "System.Net.Http.Response")
+                    Interlocked.Decrement(ref InFlight);
+            }
+
+            public void OnCompleted() { }
+
+            public void OnError(Exception error) { }
         }
 
         protected MainPage Main => Phone.Run(() => (MainPage)Application.Current.MainPage);

@@ -66,8 +66,10 @@ namespace ElvaRa.Tests
             Assert.Equal("true", Phone.Run(() => SecureStorage.GetAsync("TouchSignOnEnabled")).Result);
             Assert.Equal("pat.jones@example.org", Phone.Run(() => SecureStorage.GetAsync("username")).Result);
 
+            // The scan signs in as soon as SignInPage appears, which may be gone before it is seen.
             Phone.Run(() => Application.Current.Properties.Remove("access_token"));
-            OpenSignIn();
+            var menu = Shown<MenuPage>();
+            Phone.Run(() => menu.SignInAsync(null, null));
             Until(() => Phone.ShownPages().FirstOrDefault() is MainPage && Token != null, "signed in by scan");
 
             CrossFingerprint.Current.ScanResult = FingerprintAuthenticationResultStatus.Failed;

@@ -15,7 +15,8 @@ namespace ElvaRa.Tests
         SurgeryListPage OpenTracker()
         {
             var page = Open<SurgeryListPage>(MenuItemType.SurgeryTracker);
-            Until(() => ((SurgeryListViewModel)page.BindingContext).SurgeryList != null, "the followed cases");
+            // The page's three loads of the followed cases end before the form is used.
+            Settle();
             return page;
         }
 
