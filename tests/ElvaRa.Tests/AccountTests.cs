@@ -27,7 +27,7 @@ namespace ElvaRa.Tests
             Type(registration.FindByName<Entry>("repasswordtxt"), "Secret#1");
             Tap(registration.FindByName<Button>("signupbtn"));
             var create = Shown<CreateAccountPage>();
-            Until(() => Application.Current.Properties.ContainsKey("access_token") && Phone.Alerts.Count == 1, "the new account signed in and asked");
+            Until(() => Token != null && Phone.Alerts.Count == 1, "the new account signed in and asked");
             return create;
         }
 

@@ -58,13 +58,13 @@ namespace ElvaRa.Tests
         {
             Phone.Launch();
             SignIn("pat.jones@example.org", "Heart#2024");
-            Until(() => Phone.ShownPages().FirstOrDefault() is MainPage && Application.Current.Properties.ContainsKey("access_token"), "signed in");
-            var token = Phone.Run(() => Application.Current.Properties["access_token"]);
+            Until(() => Phone.ShownPages().FirstOrDefault() is MainPage && Token != null, "signed in");
+            var token = Token;
 
             var settings = Open<SettingsPage>(MenuItemType.Settings);
             Phone.Run(() => Find<Switch>(settings).IsToggled = false);
             Assert.False(Find<Switch>(Open<SettingsPage>(MenuItemType.Settings)).IsToggled);
-            Assert.Equal(token, Phone.Run(() => Application.Current.Properties["access_token"]));
+            Assert.Equal(token, Token);
             NoCrash();
         }
 

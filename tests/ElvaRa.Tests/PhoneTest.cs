@@ -110,6 +110,11 @@ namespace ElvaRa.Tests
             public void OnError(Exception error) { }
         }
 
+        /// <summary>
+        /// The signed-in patient's token, or null.
+        /// </summary>
+        protected object Token => Phone.Run(() => Application.Current.Properties.TryGetValue("access_token", out var token) ? token : null);
+
         protected MainPage Main => Phone.Run(() => (MainPage)Application.Current.MainPage);
 
         /// <summary>

@@ -14,8 +14,6 @@ namespace ElvaRa.Tests
     {
         const string Expired = "Your session has expired, Please login again.";
 
-        object Token => Phone.Run(() => Application.Current.Properties.TryGetValue("access_token", out var token) ? token : null);
-
         SignInPage OpenSignIn()
         {
             var menu = Shown<MenuPage>();
