@@ -181,7 +181,7 @@ namespace ElvaRa.Server
                 if (survey == null || rating < 1 || rating > 5 || Rated((string)body["DeviceID"], survey))
                     return Results.BadRequest();
                 lock (gate)
-                    rated.Add((string)body["DeviceID"] + "|" + survey["Reason"] + "|" + survey["ReasonType"]);
+                    rated.Add(RatingKey((string)body["DeviceID"], survey));
                 return Results.Ok();
             });
             return app;
@@ -236,7 +236,12 @@ namespace ElvaRa.Server
         static bool Rated(string device, JsonNode survey)
         {
             lock (gate)
-                return rated.Contains(device + "|" + survey["Reason"] + "|" + survey["ReasonType"]);
+                return rated.Contains(RatingKey(device, survey));
         }
+
+        /// <summary>
+        /// One device's rating of one survey, as the rated set keeps it.
+        /// </summary>
+        static string RatingKey(string device, JsonNode survey) => device + "|" + survey["Reason"] + "|" + survey["ReasonType"];
     }
 }

@@ -12,14 +12,11 @@ namespace ElvaRa.Tests
 {
     public class AccountTests : PhoneTest
     {
-        Page Top => Phone.Run(() => Phone.ShownPages().FirstOrDefault());
-
         CreateAccountPage Register(string email, string answer)
         {
             Phone.Answers.Enqueue(answer);
             Phone.Launch();
-            var menu = Shown<MenuPage>();
-            Phone.Run(() => menu.SignInAsync(null, null));
+            OpenSignIn();
             Tap(Find<Button>(Shown<SignInPage>(), b => b.Text == "Sign Up"));
             var registration = Shown<RegistrationPage>();
             Type(registration.FindByName<Entry>("emailtxt"), email);

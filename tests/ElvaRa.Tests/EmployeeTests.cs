@@ -58,7 +58,7 @@ namespace ElvaRa.Tests
         {
             Phone.Launch();
             SignIn("pat.jones@example.org", "Heart#2024");
-            Until(() => Phone.ShownPages().FirstOrDefault() is MainPage && Token != null, "signed in");
+            Until(() => Top is MainPage && Token != null, "signed in");
             var token = Token;
 
             var settings = Open<SettingsPage>(MenuItemType.Settings);

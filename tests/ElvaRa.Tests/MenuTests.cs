@@ -13,14 +13,7 @@ namespace ElvaRa.Tests
         void TapHeader(MenuPage menu, string name)
         {
             var list = menu.FindByName<ListView>("ListViewMenu");
-            var group = Phone.Run(() => list.ItemsSource.Cast<HomeMenuItemGroup>().Single(g => g.Name == name));
-            var header = Phone.Run(() =>
-            {
-                var cell = (ViewCell)list.GroupHeaderTemplate.CreateContent();
-                cell.BindingContext = group;
-                return cell.View;
-            });
-            Tap(Find<Button>(header));
+            Tap(Find<Button>(Row(list, Group(menu, name), list.GroupHeaderTemplate)));
         }
 
         HomeMenuItemGroup Group(MenuPage menu, string name)

@@ -118,6 +118,11 @@ namespace ElvaRa.Tests
         protected MainPage Main => Phone.Run(() => (MainPage)Application.Current.MainPage);
 
         /// <summary>
+        /// The page the user sees on top: the top modal page, or the main page.
+        /// </summary>
+        protected Page Top => Phone.Run(() => Phone.ShownPages().FirstOrDefault());
+
+        /// <summary>
         /// The page on top of the main page's detail.
         /// </summary>
         protected Page Current => Phone.Run(() => ((NavigationPage)Main.Detail).CurrentPage);
@@ -144,15 +149,21 @@ namespace ElvaRa.Tests
         }
 
         /// <summary>
+        /// Opens SignInPage as the menu's Sign In button does.
+        /// </summary>
+        protected void OpenSignIn()
+        {
+            var menu = Shown<MenuPage>();
+            Phone.Run(() => menu.SignInAsync(null, null));
+        }
+
+        /// <summary>
         /// Opens SignInPage from the menu, unless it is shown, and signs in with these credentials.
         /// </summary>
         protected SignInPage SignIn(string email, string password)
         {
             if (!Phone.Run(() => Phone.ShownPages().OfType<SignInPage>().Any()))
-            {
-                var menu = Shown<MenuPage>();
-                Phone.Run(() => menu.SignInAsync(null, null));
-            }
+                OpenSignIn();
             var page = Shown<SignInPage>();
             Type(page.FindByName<Entry>("txtUserEmail"), email);
             Type(page.FindByName<Entry>("txtUserPas"), password);
@@ -174,13 +185,14 @@ namespace ElvaRa.Tests
         protected void Select(ListView list, object item) => Phone.Run(() => list.SelectedItem = item);
 
         /// <summary>
-        /// The views of the list's row for this item, built as its renderer would build them.
+        /// The views of the list's row for this item, built as its renderer would build them, from
+        /// the list's item template or the one given (e.g. its group header template).
         /// </summary>
-        protected View Row(ListView list, object item)
+        protected View Row(ListView list, object item, DataTemplate template = null)
         {
             return Phone.Run(() =>
             {
-                var cell = (ViewCell)list.ItemTemplate.CreateContent();
+                var cell = (ViewCell)(template ?? list.ItemTemplate).CreateContent();
                 cell.BindingContext = item;
                 cell.Parent = list;
                 return cell.View;

@@ -14,13 +14,6 @@ namespace ElvaRa.Tests
     {
         const string Expired = "Your session has expired, Please login again.";
 
-        SignInPage OpenSignIn()
-        {
-            var menu = Shown<MenuPage>();
-            Phone.Run(() => menu.SignInAsync(null, null));
-            return Shown<SignInPage>();
-        }
-
         [Fact]
         public void SigningInKeepsTheTokenLoadsTheProfileAndShowsTheMainPage()
         {
@@ -30,7 +23,7 @@ namespace ElvaRa.Tests
             Assert.Null(Token);
 
             SignIn("pat.jones@example.org", "Heart#2024");
-            Until(() => Phone.ShownPages().FirstOrDefault() is MainPage && Token != null, "the main page");
+            Until(() => Top is MainPage && Token != null, "the main page");
             Until(() => Phone.Run(() => new Database("RALVEVAN").GetItems<Profile>()).Any(p => p.lst_nm == "Jones"), "the profile");
 
             Phone.Run(() => Shown<MenuPage>().SignOutAsync(null, null));
@@ -43,13 +36,13 @@ namespace ElvaRa.Tests
         {
             Phone.Launch();
             Phone.Run(() => Main.NavigateFromMenu((int)MenuItemType.MyProfile));
-            Until(() => Phone.ShownPages().FirstOrDefault() is SignInPage, "sign-in without a token");
+            Until(() => Top is SignInPage, "sign-in without a token");
             Assert.Equal(new[] { Expired }, Phone.Toasts);
 
             Phone.Launch();
             Phone.Run(() => Application.Current.Properties["access_token"] = "unknown");
             Phone.Run(() => Main.NavigateFromMenu((int)MenuItemType.MyProfile));
-            Until(() => Phone.ShownPages().FirstOrDefault() is SignInPage && Phone.Toasts.Count == 2, "sign-in with an unknown token");
+            Until(() => Top is SignInPage && Phone.Toasts.Count == 2, "sign-in with an unknown token");
         }
 
         [Fact]
@@ -60,18 +53,18 @@ namespace ElvaRa.Tests
             Phone.Launch();
             var signIn = SignIn("pat.jones@example.org", "Heart#2024");
             Assert.True(signIn.FindByName<ImageButton>("fingerbtn").IsVisible);
-            Until(() => Phone.ShownPages().FirstOrDefault() is MainPage, "the main page");
+            Until(() => Top is MainPage, "the main page");
             Assert.Equal("true", Phone.Run(() => SecureStorage.GetAsync("TouchSignOnEnabled")).Result);
             Assert.Equal("pat.jones@example.org", Phone.Run(() => SecureStorage.GetAsync("username")).Result);
 
             // The scan signs in as soon as SignInPage appears, which may be gone before it is seen.
             Phone.Run(() => Application.Current.Properties.Remove("access_token"));
-            var menu = Shown<MenuPage>();
-            Phone.Run(() => menu.SignInAsync(null, null));
-            Until(() => Phone.ShownPages().FirstOrDefault() is MainPage && Token != null, "signed in by scan");
+            OpenSignIn();
+            Until(() => Top is MainPage && Token != null, "signed in by scan");
 
             CrossFingerprint.Current.ScanResult = FingerprintAuthenticationResultStatus.Failed;
-            Tap(OpenSignIn().FindByName<ImageButton>("fingerbtn"));
+            OpenSignIn();
+            Tap(Shown<SignInPage>().FindByName<ImageButton>("fingerbtn"));
             Until(() => Phone.Toasts.Count(t => t.StartsWith("Fingerprint not recognized")) == 2, "the refused scans");
             NoCrash();
         }

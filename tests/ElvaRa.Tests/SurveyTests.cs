@@ -35,7 +35,8 @@ namespace ElvaRa.Tests
         {
             var menu = Start();
             var survey = menu.FindByName<ImageButton>("btnSurvey");
-            Tap(Find<Button>(Phone.Run(() => { var cell = (ViewCell)menu.FindByName<ListView>("ListViewMenu").GroupHeaderTemplate.CreateContent(); cell.BindingContext = HomeMenuItemGroup.All[0]; return cell.View; })));
+            var list = menu.FindByName<ListView>("ListViewMenu");
+            Tap(Find<Button>(Row(list, HomeMenuItemGroup.All[0], list.GroupHeaderTemplate)));
             Assert.True(survey.IsVisible);
 
             var page = Rate(menu, 4, "Kind staff.");
