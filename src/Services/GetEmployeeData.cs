@@ -188,9 +188,8 @@ namespace ElvaRa.Services
                 item.Id = 0;
                 item.PersonCode = null;
                 // Initials come from the first letter of each name, for example Ann Lee gives
-                // "AL". An empty or null first or last name throws here and stops the import
-                // partway through.
-                item.Initials = item.FirstName.Substring(0, 1) + item.LastName.Substring(0, 1);
+                // "AL"; an empty or missing name adds no letter.
+                item.Initials = (string.IsNullOrEmpty(item.FirstName) ? "" : item.FirstName.Substring(0, 1)) + (string.IsNullOrEmpty(item.LastName) ? "" : item.LastName.Substring(0, 1));
                 db.SaveItem<CorpDir>(item);
             }
             return true;

@@ -85,8 +85,8 @@ namespace ElvaRa.Services
         }
         /// <summary>
         /// Attaches to each wait-time entry the stored Location whose Identifier matches its
-        /// LocationID, so the location table has to be filled before this runs. Returns null when
-        /// offline or on any failure.
+        /// LocationID, so the location table has to be filled before this runs; an entry with no
+        /// stored location is left out. Returns null when offline or on any failure.
         /// </summary>
         public async static Task<ObservableCollection<ExpressCare>> start_getWaitTimes()
         {
@@ -112,15 +112,15 @@ namespace ElvaRa.Services
                             db = new Database("RALVEVAN");
                             db.CreateTable<Location>();
                             long locationId = Convert.ToInt64(care.LocationID, CultureInfo.InvariantCulture);
-                            // When no stored location matches, location[0] throws, and the whole
-                            // call then returns null instead of partial results.
+                            // An entry whose location isn't stored gets none, and is left out of
+                            // the results below.
                             List<Location> location = db.Query<Location>("Select * from Location where Identifier =" + locationId.ToString(CultureInfo.InvariantCulture));
                             // IndexOf looks the entry up by reference, which is the same object as
                             // care, so this assignment is the same as setting care.location.
                             var index = CareResults.IndexOf(care);
-                            CareResults[index].location = location[0];
+                            CareResults[index].location = location.FirstOrDefault();
                         }  
-                            return CareResults;
+                            return new ObservableCollection<ExpressCare>(CareResults.Where(care => care.location != null));
                     }
 
                     else

@@ -153,10 +153,10 @@ namespace ElvaRa.Services
             return false;
         }
         /// <summary>
-        /// The register response is read but not returned. The only visible effect on success is
-        /// the sign-in that follows, which stores a fresh token.
+        /// Returns whether the account was created; on success it also signs in, which stores a
+        /// fresh token. False when offline, on a refused request or on error.
         /// </summary>
-        public static async Task start_CreateUserAsync(string Email, string Password, string ConfirmPassword)
+        public static async Task<bool> start_CreateUserAsync(string Email, string Password, string ConfirmPassword)
         {
 
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
@@ -176,7 +176,7 @@ namespace ElvaRa.Services
                         // Signs in right after registering, so a new account ends up holding a
                         // token without a separate sign-in step.
                         await start_getTokenAsync(Email, Password);
-
+                        return true;
                     }
 
 
@@ -190,6 +190,7 @@ namespace ElvaRa.Services
                 }
 
             }
+            return false;
         }
         /// <summary>
         /// Loads the signed-in user's profile and replaces every local Profile row with it. It has
@@ -297,8 +298,8 @@ namespace ElvaRa.Services
                 try
                 {
                     var httpClient = new HttpClient();
-                    // The search text is appended to the query string as typed.
-                    var request = new HttpRequestMessage(HttpMethod.Get, string.Format(baseurl + "/api/Drug/Search?search=" + Search, ""));
+                    // The search text is escaped into the query string.
+                    var request = new HttpRequestMessage(HttpMethod.Get, string.Format(baseurl + "/api/Drug/Search?search=" + Uri.EscapeDataString(Search), ""));
 
                     HttpResponseMessage response = await httpClient.SendAsync(request);
 
@@ -409,7 +410,7 @@ namespace ElvaRa.Services
         }
         /// <summary>
         /// Same shaping as start_getTodaysSurgery, but the server filters by the search text, which
-        /// is appended to the query string as typed.
+        /// is escaped into the query string.
         /// </summary>
         public static async Task<ObservableCollection<SurgeryListing>> start_getSurgerySearch(string Search)
         {
@@ -430,7 +431,7 @@ namespace ElvaRa.Services
                         device = device2.ToString();
                     }
                     var httpClient = new HttpClient();
-                    var request = new HttpRequestMessage(HttpMethod.Get, string.Format(baseurl + "/api/Surgery?search=" + Search + "&device=" + device, ""));
+                    var request = new HttpRequestMessage(HttpMethod.Get, string.Format(baseurl + "/api/Surgery?search=" + Uri.EscapeDataString(Search) + "&device=" + device, ""));
 
                     HttpResponseMessage response = await httpClient.SendAsync(request);
                     if (response.IsSuccessStatusCode)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -38,13 +39,13 @@ namespace ElvaRa.Services
                 {
                     if (returnCount == 0)
                     {
-                        // startdate.Date sets the time to midnight. String concatenation formats
-                        // it with the current culture's DateTime.ToString().
-                        request = (HttpWebRequest)WebRequest.Create(string.Format(baseurl+"/Events?startdate="+startdate.Date+"&active=true"));
+                        // startdate.Date sets the time to midnight; it is sent in the sortable
+                        // ISO 8601 form, which reads the same in every culture.
+                        request = (HttpWebRequest)WebRequest.Create(string.Format(baseurl+"/Events?startdate="+Uri.EscapeDataString(startdate.Date.ToString("s", CultureInfo.InvariantCulture))+"&active=true"));
                     }
                     else
                     {
-                        request = (HttpWebRequest)WebRequest.Create(string.Format(baseurl + "/Events?startdate=" + startdate.Date + "&active=true&top=" + returnCount));
+                        request = (HttpWebRequest)WebRequest.Create(string.Format(baseurl + "/Events?startdate=" + Uri.EscapeDataString(startdate.Date.ToString("s", CultureInfo.InvariantCulture)) + "&active=true&top=" + returnCount));
                     }
                     request.Method = "GET";
 
@@ -178,9 +179,10 @@ namespace ElvaRa.Services
                             physician.PictureURL = "no_headshot_placeholder.jpg";
                         }
                         // Only the first run of ten digits is formatted, e.g. "5551234567" becomes
-                        // "(555) 123-4567". Strings without ten consecutive digits are left
-                        // unchanged.
-                        physician.PPhone = Regex.Replace(physician.PPhone, @"(\d{3})(\d{3})(\d{4})", "($1) $2-$3");
+                        // "(555) 123-4567". Strings without ten consecutive digits, and a missing
+                        // phone, are left unchanged.
+                        if (physician.PPhone != null)
+                            physician.PPhone = Regex.Replace(physician.PPhone, @"(\d{3})(\d{3})(\d{4})", "($1) $2-$3");
                     }
 
                     return data;

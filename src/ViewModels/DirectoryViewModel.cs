@@ -113,7 +113,7 @@ namespace ElvaRa.ViewModels
                 }
                 else
                 {
-                    Dirs = new ObservableCollection<CorpDir>(CorpDirsOriginal.Where(w => w.FirstName.ToUpper().StartsWith(SearchText.ToUpper()) || w.LastName.ToUpper().StartsWith(SearchText.ToUpper())).OrderBy(i => i.LastName));
+                    Dirs = new ObservableCollection<CorpDir>(CorpDirsOriginal.Where(w => w.FirstName.ToUpper().StartsWith(SearchText.ToUpper()) || (w.LastName ?? "").ToUpper().StartsWith(SearchText.ToUpper())).OrderBy(i => i.LastName));
                 }
             }
             else if (SelectedSegment == 1)

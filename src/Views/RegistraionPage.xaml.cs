@@ -34,12 +34,15 @@ namespace ElvaRa.Views
         }
 
         /// <summary>
-        /// Wired in XAML to the Proceed button's Clicked event.
+        /// Wired in XAML to the Proceed button's Clicked event. The next page opens only once the
+        /// account is created.
         /// </summary>
         async void OnAlertYesNoClicked(object sender, EventArgs e)
         {
-            GetParagonData.start_CreateUserAsync(emailtxt.Text, passwordtxt.Text, repasswordtxt.Text);
-            Navigation.PushModalAsync(new CreateAccountPage());
+            if (await GetParagonData.start_CreateUserAsync(emailtxt.Text, passwordtxt.Text, repasswordtxt.Text))
+                await Navigation.PushModalAsync(new CreateAccountPage());
+            else
+                DependencyService.Get<Controls.IToastMessage>().LongAlert("There was an issue processing your request. Please try again later.");
         }
     }
 }

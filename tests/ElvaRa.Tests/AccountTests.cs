@@ -12,9 +12,8 @@ namespace ElvaRa.Tests
 {
     public class AccountTests : PhoneTest
     {
-        CreateAccountPage Register(string email, string answer)
+        RegistrationPage Proceed(string email)
         {
-            Phone.Answers.Enqueue(answer);
             Phone.Launch();
             OpenSignIn();
             Tap(Find<Button>(Shown<SignInPage>(), b => b.Text == "Sign Up"));
@@ -23,6 +22,13 @@ namespace ElvaRa.Tests
             Type(registration.FindByName<Entry>("passwordtxt"), "Secret#1");
             Type(registration.FindByName<Entry>("repasswordtxt"), "Secret#1");
             Tap(registration.FindByName<Button>("signupbtn"));
+            return registration;
+        }
+
+        CreateAccountPage Register(string email, string answer)
+        {
+            Phone.Answers.Enqueue(answer);
+            Proceed(email);
             var create = Shown<CreateAccountPage>();
             Until(() => Token != null && Phone.Alerts.Count == 1, "the new account signed in and asked");
             return create;
@@ -52,6 +58,17 @@ namespace ElvaRa.Tests
             Tap(profile.FindByName<Button>("skipbton"));
             Until(() => Top is MainPage, "the main page");
             NoCrash();
+        }
+
+        [Fact]
+        public void ARefusedRegistrationIsToldAndGoesNoFurther()
+        {
+            var registration = Proceed("pat.jones@example.org");
+            Until(() => Phone.Toasts.Any(), "the refusal");
+
+            Assert.Equal(new[] { "There was an issue processing your request. Please try again later." }, Phone.Toasts);
+            Assert.Same(registration, Top);
+            Assert.Null(Token);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using ElvaRa.Models;
 using ElvaRa.ViewModels;
@@ -27,7 +28,14 @@ namespace ElvaRa.Tests
             var names = ((EventPageViewModel)page.BindingContext).RALVEVANEvents.Select(e => e.EventName);
             Assert.Equal(new[] { "Blood Pressure Screening", "Diabetes Support Group", "Childbirth Class", "CPR Training" }, names);
 
-            Phone.Run(() => Find<DatePicker>(page).Date = DateTime.Today.AddDays(3));
+            Phone.Run(() =>
+            {
+                // A phone set to another culture asks for the same date.
+                var culture = CultureInfo.CurrentCulture;
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                try { Find<DatePicker>(page).Date = DateTime.Today.AddDays(3); }
+                finally { CultureInfo.CurrentCulture = culture; }
+            });
             Assert.Equal(new[] { "Childbirth Class", "CPR Training" }, ((EventPageViewModel)page.BindingContext).RALVEVANEvents.Select(e => e.EventName));
 
             var detail = Detail(page, "Childbirth Class");

@@ -23,7 +23,7 @@ namespace ElvaRa.Tests
 
             Assert.Equal(new[] { "Avery Stone", "Blake Rivera", "Casey Nguyen", "Devon Patel", "Emery Cole" }, physicians.Select(p => p.PhysicianName));
             Assert.Equal(new[] { "https://images.example.org/stone.jpg", "no_headshot_placeholder.jpg", "no_headshot_placeholder.jpg" }, physicians.Take(3).Select(p => p.PictureURL));
-            Assert.Equal(new[] { "(555) 012-3456", "555-0134" }, new[] { physicians[0].PPhone, physicians[2].PPhone });
+            Assert.Equal(new[] { "(555) 012-3456", "555-0134", null }, new[] { physicians[0].PPhone, physicians[2].PPhone, physicians[3].PPhone });
             Assert.Equal(new[] { "Casey Nguyen" }, Search(page, "OBSTET"));
 
             var row = Row(page.FindByName<ListView>("physicianList"), physicians[2]);
