@@ -1,5 +1,7 @@
 using ElvaRa.Controls;
 using ElvaRa.Models;
+using Microsoft.AppCenter.Crashes;
+using System;
 using System.Collections.ObjectModel;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -83,8 +85,17 @@ namespace ElvaRa.ViewModels
         //Save current location of car
         public async void saveLoc()
         {
-            // A null result leaves the previous saved state and preferences untouched.
-            var location = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.High));
+            // A null result, or a failed request (permission denied, location off), leaves the
+            // previous saved state and preferences untouched.
+            Xamarin.Essentials.Location location = null;
+            try
+            {
+                location = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.High));
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
 
             if (location != null)
             {
@@ -116,8 +127,16 @@ namespace ElvaRa.ViewModels
             PinCollection = new ObservableCollection<CustomPin>();
             // Medium accuracy is enough here, as it only centres the view; the wider radius 1
             // shows more area than the 0.1 used for a parked car.
-            var location = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium));
-            // Without a fix the map keeps its previous centre.
+            Xamarin.Essentials.Location location = null;
+            try
+            {
+                location = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium));
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+            // Without a fix, or when the request fails, the map keeps its previous centre.
             if (location != null)
                 mypostion = new CustomPosition(new Position(location.Latitude, location.Longitude), 1);
             OnPropertyChanged("mypostion");

@@ -57,8 +57,6 @@ namespace ElvaRa.ViewModels
 				new LookUpCodes { Name = "Prefer Not to Answer", ParagonName = "PATIENT_REFUSED", ParagonID=24635, CodeType = CodeType.Race }
 				};
 
-			// "Divorced" with code 2298 appears twice. Lookup by code takes the first match, so
-			// the second entry is never preselected, though the picker shows it.
 			MaritalStatuses = new ObservableCollection<LookUpCodes> {
 				new LookUpCodes { Name = "Single", ParagonName = "Single", ParagonID= 2300,  CodeType = CodeType.MaritalStatus},
 				new LookUpCodes { Name = "Married", ParagonName = "Married", ParagonID= 2297,  CodeType = CodeType.MaritalStatus},
@@ -66,8 +64,7 @@ namespace ElvaRa.ViewModels
 				new LookUpCodes { Name = "Divorced", ParagonName = "Divorced", ParagonID= 2298,  CodeType = CodeType.MaritalStatus},
 				new LookUpCodes { Name = "Widow, Widower", ParagonName = "Widow, Widower", ParagonID= 2302,  CodeType = CodeType.MaritalStatus},
 				new LookUpCodes { Name = "Life Partner", ParagonName = "Life Partner", ParagonID= 16110,  CodeType = CodeType.MaritalStatus},
-				new LookUpCodes { Name = "Common Law", ParagonName = "Common Law", ParagonID= 2301,  CodeType = CodeType.MaritalStatus},
-				new LookUpCodes { Name = "Divorced", ParagonName = "Divorced", ParagonID= 2298,  CodeType = CodeType.MaritalStatus }
+				new LookUpCodes { Name = "Common Law", ParagonName = "Common Law", ParagonID= 2301,  CodeType = CodeType.MaritalStatus}
 				
 			   };
 

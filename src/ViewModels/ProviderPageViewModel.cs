@@ -33,9 +33,9 @@ namespace ElvaRa.ViewModels
         public void refresh()
         {
             RALVEVANPhysiciansAll = new ObservableCollection<RALVEVANPhysician>();
-            // The empty collection created just above is replaced by this result, so only the
-            // fetched list matters here.
-            RALVEVANPhysiciansAll = GetScorpionData.start_getPhysicians(false, 0);
+            // The empty collection created just above is replaced by this result, and kept when
+            // the fetch gives none (offline or failed).
+            RALVEVANPhysiciansAll = GetScorpionData.start_getPhysicians(false, 0) ?? RALVEVANPhysiciansAll;
             // Reapplies the current filter so a refresh keeps whatever the user has typed.
             searchchanged();
         }
@@ -50,15 +50,14 @@ namespace ElvaRa.ViewModels
             else
             {
                 // Case-insensitive match: name, specialty and address lines match anywhere, while
-                // city and state match only as a prefix. A physician with any of these fields null
-                // throws here.
+                // city and state match only as a prefix. A missing field matches nothing.
                 RALVEVANPhysicians = new ObservableCollection<RALVEVANPhysician>((from _physicians in RALVEVANPhysiciansAll
-                                 where _physicians.PhysicianName.ToUpper().Contains(FilterString.ToUpper()) ||
-                                        _physicians.PrimarySpecialtiesBoardCertified.ToUpper().Contains(FilterString.ToUpper()) ||
-                                        _physicians.PAddress1.ToUpper().Contains(FilterString.ToUpper()) ||
-                                        _physicians.PAddress2.ToUpper().Contains(FilterString.ToUpper()) ||
-                                        _physicians.PCity.ToUpper().StartsWith(FilterString.ToUpper()) ||
-                                        _physicians.PState.ToUpper().StartsWith(FilterString.ToUpper())
+                                 where (_physicians.PhysicianName ?? "").ToUpper().Contains(FilterString.ToUpper()) ||
+                                        (_physicians.PrimarySpecialtiesBoardCertified ?? "").ToUpper().Contains(FilterString.ToUpper()) ||
+                                        (_physicians.PAddress1 ?? "").ToUpper().Contains(FilterString.ToUpper()) ||
+                                        (_physicians.PAddress2 ?? "").ToUpper().Contains(FilterString.ToUpper()) ||
+                                        (_physicians.PCity ?? "").ToUpper().StartsWith(FilterString.ToUpper()) ||
+                                        (_physicians.PState ?? "").ToUpper().StartsWith(FilterString.ToUpper())
                                         select _physicians).OrderBy(i => i.PhysicianName));
             }
 

@@ -75,10 +75,13 @@ namespace ElvaRa.ViewModels
                 // Quotes in the reason are doubled by SqlEscape before being placed in the
                 // literal. Results come newest first.
                 var surveys = db.Query<Survey>("Select * from Survey Where Complete = 0 and Reason = '" + SqlEscape(selectedReason) + "' Order By TimeReceived desc");
-                // Throws if no incomplete survey exists for this reason; otherwise the newest one
-                // is picked and its received time becomes the send date.
-                SelectedSurvey = surveys[0];
-                SelectedDate = surveys[0].TimeReceived;
+                // The newest incomplete survey for this reason is picked and its received time
+                // becomes the send date; with none, both stay unset.
+                if (surveys.Count > 0)
+                {
+                    SelectedSurvey = surveys[0];
+                    SelectedDate = surveys[0].TimeReceived;
+                }
                 OnPropertyChanged("SelectedReason");
             }
         }

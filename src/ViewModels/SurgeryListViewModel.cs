@@ -146,22 +146,26 @@ namespace ElvaRa.ViewModels
         {
             Task.Run(async () =>
             {
-                // SurgeryList is overwritten by the search result; after a successful subscribe,
-                // UpdateList replaces it with the subscriptions again.
-                SurgeryList = await GetParagonData.start_getSurgerySearch(this.SearchText);
-                if (SurgeryList.Count > 0)
+                // The search result is kept apart, so SurgeryList stays the subscriptions; after a
+                // successful subscribe, UpdateList reloads them.
+                var found = await GetParagonData.start_getSurgerySearch(this.SearchText);
+                if (found.Count > 0)
                 {
                     string DeviceType;
                     // Every platform other than iOS is reported as Android.
                     if (Device.RuntimePlatform == "iOS") { DeviceType = "iOS"; } else { DeviceType = "Android"; }
 
-                    var success = await GetParagonData.start_SubscribeToSurgeryAsync(SurgeryList[0].CasIntID, DeviceType, SurgeryList[0].CasStaID, FNameText, LNameText, RelationhipText, PhoneText, receiveNotifications);
+                    var success = await GetParagonData.start_SubscribeToSurgeryAsync(found[0].CasIntID, DeviceType, found[0].CasStaID, FNameText, LNameText, RelationhipText, PhoneText, receiveNotifications);
                     if (success == true)
                     {
                         // Clearing the search text before reloading means the form does not keep
                         // the old number.
-                        SearchText = null;
+                        Device.BeginInvokeOnMainThread(() => SearchText = null);
                         UpdateList();
+                    }
+                    else
+                    {
+                        Device.BeginInvokeOnMainThread(() => DependencyService.Get<IToastMessage>().LongAlert("There was an issue processing your request. Please try again later."));
                     }
                 }
                 else
@@ -181,16 +185,14 @@ namespace ElvaRa.ViewModels
         /// </summary>
         public void UpdateList()
         {
-            System.Threading.Tasks.Task.Run(async () =>
+            // Runs on the main thread, as the list and flags it changes are bound to the view.
+            Device.BeginInvokeOnMainThread(async () =>
             {
                 SurgeryList = await GetParagonData.start_getMySurgerySubscriptionSearch();
                 OnPropertyChanged("SurgeryList");
-                // The result is not checked for null here, unlike in the two commands below.
-                if (SurgeryList.Count > 0)
+                // A null or empty result is treated the same as having no subscriptions.
+                if (SurgeryList != null && SurgeryList.Count > 0)
                 {
-                    // Flags are set both on the main thread and on the background thread, and
-                    // notifications are raised on both, so the bindings update whichever thread
-                    // they observe.
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         hasSubsciptions = true;

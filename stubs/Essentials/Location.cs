@@ -1,5 +1,6 @@
-// Stand-in for Xamarin.Essentials' Geolocation and Share. The GPS fix is a setting of the
-// stand-in (null: no fix); a share is printed and kept as the last one.
+// Stand-in for Xamarin.Essentials' Geolocation and Share. The GPS fix and whether location
+// services are on are settings of the stand-in (null: no fix; off: a request fails); a share is
+// printed and kept as the last one.
 using System;
 using System.Threading.Tasks;
 
@@ -42,9 +43,23 @@ namespace Xamarin.Essentials
         /// </summary>
         public static Location CurrentLocation { get; set; }
 
+        /// <summary>
+        /// Whether the phone's location services are on, a setting of the stand-in.
+        /// </summary>
+        public static bool IsEnabled { get; set; } = true;
+
         public static Task<Location> GetLocationAsync(GeolocationRequest request)
         {
+            if (!IsEnabled)
+                return Task.FromException<Location>(new FeatureNotEnabledException("Location services are off."));
             return Task.FromResult(CurrentLocation);
+        }
+    }
+
+    public class FeatureNotEnabledException : InvalidOperationException
+    {
+        public FeatureNotEnabledException(string message) : base(message)
+        {
         }
     }
 

@@ -23,7 +23,8 @@ namespace ElvaRa.Phone
         {
             FileSystem.AppDataDirectory = Setting("PHONE_DATA", Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ElvaRa"));
             Connectivity.NetworkAccess = Enum.Parse<NetworkAccess>(Setting("PHONE_NETWORK", "Internet"), true);
-            var gps = List("PHONE_GPS").Select(n => double.Parse(n, CultureInfo.InvariantCulture)).ToArray();
+            Geolocation.IsEnabled = Setting("PHONE_GPS") != "off";
+            var gps = Geolocation.IsEnabled ? List("PHONE_GPS").Select(n => double.Parse(n, CultureInfo.InvariantCulture)).ToArray() : new double[0];
             Geolocation.CurrentLocation = gps.Length == 2 ? new Location(gps[0], gps[1]) : null;
             CrossFingerprint.Current.Availability = Enum.Parse<FingerprintAvailability>(Setting("PHONE_FINGERPRINT", "NoSensor"), true);
             CrossFingerprint.Current.ScanResult = Enum.Parse<FingerprintAuthenticationResultStatus>(Setting("PHONE_SCAN", "Succeeded"), true);

@@ -106,7 +106,7 @@ namespace ElvaRa.Tests
         }
 
         [Fact]
-        public void ACodeOutsideItsListLeavesItsPickerEmptyAndTheFirstOfTwoEqualCodesWins()
+        public void ACodeOutsideItsListLeavesItsPickerEmptyAndAKnownCodePicksItsEntry()
         {
             Phone.Run(() =>
             {

@@ -48,18 +48,22 @@ namespace ElvaRa.Tests
         }
 
         [Fact]
-        public void WithoutAFixSavingChangesNothingAndTheDefaultSpotCountsAsNoneSaved()
+        public void WithoutAFixOrWithLocationOffSavingChangesNothingAndTheDefaultSpotCountsAsNoneSaved()
         {
             Preferences.Set("ParkLatitude", 30.393710);
             Preferences.Set("ParkLongitude", -91.094789);
+            Phone.Run(() => Geolocation.IsEnabled = false);
             var page = OpenWithPermission();
             var viewModel = (MyCarViewModel)page.BindingContext;
             Assert.False(viewModel.isSaved);
             Assert.Equal(-1.0, Preferences.Get("ParkLatitude", -1.0));
 
             Press(page, "add_location.png");
+            Phone.Run(() => Geolocation.IsEnabled = true);
+            Press(page, "add_location.png");
             Assert.False(Phone.Run(() => viewModel.isSaved));
             Assert.Empty(page.FindByName<BindableMap>("MyMap").Pins);
+            NoCrash();
         }
     }
 }

@@ -52,6 +52,7 @@ namespace ElvaRa.Tests
                 FileSystem.AppDataDirectory = Path.Combine(Path.GetTempPath(), "elvara-tests", Guid.NewGuid().ToString("N"));
                 Connectivity.NetworkAccess = NetworkAccess.Internet;
                 Geolocation.CurrentLocation = null;
+                Geolocation.IsEnabled = true;
                 CrossFingerprint.Current.Availability = FingerprintAvailability.NoSensor;
                 CrossFingerprint.Current.ScanResult = FingerprintAuthenticationResultStatus.Succeeded;
                 CrossCalendars.Current.Calendars.Clear();

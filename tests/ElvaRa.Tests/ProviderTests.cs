@@ -2,6 +2,7 @@ using System.Linq;
 using ElvaRa.Models;
 using ElvaRa.ViewModels;
 using ElvaRa.Views;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
 
@@ -43,6 +44,9 @@ namespace ElvaRa.Tests
             Assert.Empty(Search(page, "side"));
             Assert.Equal(new[] { "Emery Cole" }, Search(page, "tx"));
             Assert.Equal(5, Search(page, "").Length);
+
+            Phone.Run(() => Connectivity.NetworkAccess = NetworkAccess.None);
+            Assert.Empty(((ProviderPageViewModel)Open<ProviderPage>(MenuItemType.Providers).BindingContext).RALVEVANPhysicians);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using ElvaRa.Models;
 using ElvaRa.Services;
@@ -37,9 +38,12 @@ namespace ElvaRa.Tests
         {
             var page = OpenTracker();
             Until(() => page.FindByName<ContentView>("Overlay").IsVisible, "the form");
+            var offMainThread = new List<string>();
+            Phone.Run(() => ViewModel(page).PropertyChanged += (sender, e) => { if (!Phone.OnMainThread) lock (offMainThread) offMainThread.Add(e.PropertyName); });
 
             Follow(page, "1001");
             Until(() => ViewModel(page).SurgeryList?.Count == 1 && !page.FindByName<ContentView>("Overlay").IsVisible, "the followed case");
+            Assert.Empty(offMainThread);
             var followed = ViewModel(page).SurgeryList.Single();
             Assert.Equal(("1001", "surgery - in progress - with pulse.json", "Subscribed"), (followed.CasIntID, followed.StatusAnimation, followed.SubscribedText));
             Assert.Null(page.FindByName<Entry>("txtSurgeryNumber").Text);

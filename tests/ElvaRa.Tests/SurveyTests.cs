@@ -52,6 +52,15 @@ namespace ElvaRa.Tests
         }
 
         [Fact]
+        public void ALinkToASurveyNotPendingOpensTheRatingPage()
+        {
+            Phone.Launch("https://surveys.example/29/Lab Visit|Lab");
+
+            Assert.Equal("Lab Visit", ((StarRatingViewModel)Shown<StarRatingPage>().BindingContext).SelectedReason);
+            NoCrash();
+        }
+
+        [Fact]
         public void AFailedRatingIsToldAndLeavesTheSurveyPending()
         {
             var menu = Start();
