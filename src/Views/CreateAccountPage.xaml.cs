@@ -73,9 +73,13 @@ namespace ElvaRa.Views
             {
                 if (answer)
                 {
-                    // Convert.ToInt32 drops leading zeros ("0123" becomes 123) and throws on text
-                    // that isn't a number, and this async void handler doesn't catch it.
-                    bool isMatched = await GetParagonData.start_getMatchAsync(LNameText.Text, DOBText.Date, Convert.ToInt32(SSNText.Text));
+                    // The number drops leading zeros ("0123" becomes 123); text that isn't a
+                    // number can't form a last four, so the tap does nothing.
+                    if (!int.TryParse(SSNText.Text, out int ssn))
+                    {
+                        return;
+                    }
+                    bool isMatched = await GetParagonData.start_getMatchAsync(LNameText.Text, DOBText.Date, ssn);
 
                     if (isMatched)
                     {
@@ -90,17 +94,21 @@ namespace ElvaRa.Views
                 }
                 else
                 {
-                    int length = FullSSNText.Text.Length;
+                    int length = FullSSNText.Text?.Length ?? 0;
                     if (length < 4)
                     {
-                        // Fewer than four digits can't form a last four, so the tap does nothing
-                        // and shows no toast.
+                        // Fewer than four digits, or none, can't form a last four, so the tap does
+                        // nothing and shows no toast.
                         return;
                     }
                     // Keeps only the trailing four digits of the full number, e.g. "123456789"
                     // gives "6789", so both branches send the lookup the same last-four value.
                     string Get4Digits = FullSSNText.Text.Substring(length - 4, 4);
-                    bool isMatched = await GetParagonData.start_getMatchAsync(LNameText.Text, DOBText.Date, Convert.ToInt32(Get4Digits));
+                    if (!int.TryParse(Get4Digits, out int ssn))
+                    {
+                        return;
+                    }
+                    bool isMatched = await GetParagonData.start_getMatchAsync(LNameText.Text, DOBText.Date, ssn);
                     if (isMatched)
                     {
                         Navigation.PushModalAsync(new MyProfile(true));

@@ -61,7 +61,8 @@ namespace ElvaRa.Views
 					cals.Add(cal.Name);
 				}
 				var selectedCalendar = await this.DisplayActionSheet("What calendar would you like to add this event to?", "Cancel", null, cals.ToArray());
-				if (selectedCalendar != "Cancel")
+				// Dismissing the sheet gives null, which adds nothing, as Cancel does.
+				if (selectedCalendar != null && selectedCalendar != "Cancel")
 				{
 
 					var CalendarEvent = new CalendarEvent

@@ -15,11 +15,19 @@ namespace ElvaRa.Views
             InitializeComponent();
             ListEventItems.ItemSelected += async (object sender, SelectedItemChangedEventArgs e) =>
             {
+                if (e.SelectedItem == null)
+                {
+                    return;
+                }
+
                 EventDetailPage detailPage = new EventDetailPage();
                 // The cast with "as" gives null when the selected item is not a RALVEVANEvent, and
                 // the page then gets no binding context.
                 detailPage.BindingContext = e.SelectedItem as RALVEVANEvent;
                 await Navigation.PushAsync(detailPage);
+                // Clearing the selection lets the same event be opened again; setting it to null
+                // raises ItemSelected again, which the check above skips.
+                ListEventItems.SelectedItem = null;
             };
         }
 

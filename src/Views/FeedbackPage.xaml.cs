@@ -31,19 +31,19 @@ namespace ElvaRa.Views
             foreach (var item in items)
             {
                 txtFirstName.Text = item.fst_nm;
-                // A prefilled value hides its whole frame, so the user cannot see or edit it; an
-                // empty string is not null and still hides the frame.
-                if (txtFirstName.Text != null)
+                // A prefilled value hides its whole frame, so the user cannot see or edit it; a
+                // blank one leaves the frame for the user to fill.
+                if (!string.IsNullOrWhiteSpace(txtFirstName.Text))
                 {
                     frameFirstName.IsVisible = false;
                 }
                 txtLastName.Text = item.lst_nm;
-                if (txtLastName.Text != null)
+                if (!string.IsNullOrWhiteSpace(txtLastName.Text))
                 {
                     frameLastName.IsVisible = false;
                 }
                 txtEmail.Text = item.e_mail_adr;
-                if (txtEmail.Text != null)
+                if (!string.IsNullOrWhiteSpace(txtEmail.Text))
                 {
                     frameEmail.IsVisible = false;
                 }

@@ -41,7 +41,7 @@ namespace ElvaRa.Views
             switch (id)
             {
                 case 1:
-                    return new WebPage("http://calllog.sample-hospital.example/staging", "CallLog");
+                    return new WebPage("https://calllog.sample-hospital.example/staging", "CallLog");
                 case 6:
 					return new WebPage("https://appointments.sample-hospital.example/", "Book an Appointment");
 				case 7:
@@ -96,8 +96,8 @@ namespace ElvaRa.Views
         /// </summary>
         private Dictionary<int, NavigationPage> MenuPages = new Dictionary<int, NavigationPage>();
         /// <summary>
-        /// Pages pushed from detail, cached by id. Once cached, a later call with a different extra
-        /// still gets the first page built.
+        /// Pages pushed from detail, cached by id. A non-null extra, or a cached page still held in
+        /// a navigation stack, gets a new page.
         /// </summary>
         private Dictionary<int, Page> DetailPages = new Dictionary<int, Page>();
         public async Task NavigateFromMenu(int id, bool isDetail = false, string extra = null)
@@ -285,17 +285,16 @@ namespace ElvaRa.Views
             }
             else
             {
-				if (!DetailPages.ContainsKey(id))
+				if (extra != null || !DetailPages.ContainsKey(id) || DetailPages[id].Parent != null)
 				{
-					DetailPages.Add(id, GetPageFromID(id, extra));
+					DetailPages[id] = GetPageFromID(id, extra);
 				}
 				var p = DetailPages[id];
                 // Casts the application's main page, so this assumes a MainPage is the current
                 // root.
                 var m = (Application.Current.MainPage as MainPage);
                 // Skips the push when a page of the same type is already on top, which avoids
-                // stacking duplicates from repeated taps. A cached page already lower in the stack
-                // can still be pushed again.
+                // stacking duplicates from repeated taps.
                 if (m.Detail.Navigation.NavigationStack[m.Detail.Navigation.NavigationStack.Count-1].GetType() != p.GetType())
                 {
                     await m.Detail.Navigation.PushAsync(p);

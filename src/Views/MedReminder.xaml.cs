@@ -20,12 +20,12 @@ namespace ElvaRa.Views
         }
 
         /// <summary>
-        /// Switch on with a non-empty frequency schedules a repeating reminder; any other state,
-        /// including switch on with an empty box, cancels it.
+        /// Switch on with a whole-number frequency schedules a repeating reminder; any other state,
+        /// including switch on with an empty box or text that is not a whole number, cancels it.
         /// </summary>
         void SaveButton_Clicked(object sender, EventArgs e)
         {
-           if (NoteSwitch.IsToggled == true && !string.IsNullOrEmpty(frequencyTxt.Text))
+           if (NoteSwitch.IsToggled == true && int.TryParse(frequencyTxt.Text, out int frequency))
            {
                 // Interval is in seconds, e.g. 2 hours gives 2 * 3600 = 7200. With no picker
                 // selection (-1) it stays 0.
@@ -33,21 +33,19 @@ namespace ElvaRa.Views
                 switch (FrequencyType.SelectedIndex)
                 {
                     case 0:
-                        // Convert.ToInt32 throws on text that is not a whole number, since the
-                        // numeric keyboard does not block every character.
-                        Interval = Convert.ToInt32(frequencyTxt.Text) * 7 * 24 * 3600;
+                        Interval = frequency * 7 * 24 * 3600;
                         break;
 
                     case 1:
-                        Interval = Convert.ToInt32(frequencyTxt.Text) * 24 * 3600;
+                        Interval = frequency * 24 * 3600;
                         break;
 
                     case 2:
-                        Interval = Convert.ToInt32(frequencyTxt.Text) * 3600;
+                        Interval = frequency * 3600;
                         break;
 
                     case 3:
-                        Interval = Convert.ToInt32(frequencyTxt.Text) * 60;
+                        Interval = frequency * 60;
                         break;
                 }
 

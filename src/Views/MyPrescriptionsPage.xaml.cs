@@ -25,8 +25,9 @@ namespace ElvaRa.Views
                     Prescription med = ((Prescription)e.SelectedItem);
                     UpdatePrescriptionId.Text = med.Id.ToString();
                     UpdatePrescriptionDescription.Text = med.PrescriptionDescription;
-                    // PrescriptionDate is nullable; .Value throws if a stored entry has no date.
-                    UpdatePrescriptionDate.Date = med.PrescriptionDate.Value;
+                    // PrescriptionDate is nullable; an entry with no date shows today's, as the
+                    // reset form does.
+                    UpdatePrescriptionDate.Date = med.PrescriptionDate ?? DateTime.Now;
                     UpdatePrescriptionStrength.Text = med.PrescriptionStrength;
                     UpdatePrescriptionInstructions.Text = med.PrescriptionInstructions;
                     UpdatePrescriptionRefills.Text = med.PrescriptionRefills;
@@ -39,6 +40,9 @@ namespace ElvaRa.Views
                     }
                     UpdateOverlay.IsVisible = true;
                     WholeView.Opacity = .5;
+                    // Clearing the selection lets the same card be opened again; setting it to
+                    // null raises ItemSelected again, which the null check skips.
+                    MedCollection.SelectedItem = null;
                 }
             };
             // Picking a date moves focus to strength, then instructions, then refills, so the add
@@ -57,10 +61,13 @@ namespace ElvaRa.Views
             };
             DrugListView.ItemSelected += delegate(object sender, SelectedItemChangedEventArgs e)
             {
-                // ItemSelected also fires when the selection is cleared, and SelectedItem is then
-                // null, so this line would throw.
-                PrescriptionDescription.Text = e.SelectedItem.ToString();
-                DrugListView.IsVisible = false;
+                // ItemSelected also fires when the selection is cleared, with a null SelectedItem,
+                // which is skipped.
+                if (e.SelectedItem != null)
+                {
+                    PrescriptionDescription.Text = e.SelectedItem.ToString();
+                    DrugListView.IsVisible = false;
+                }
             };
         }
 
@@ -234,9 +241,9 @@ namespace ElvaRa.Views
                     if (e.NewTextValue.Length == (e.OldTextValue.Length + 1) || e.NewTextValue.Length == (e.OldTextValue.Length - 1))
                     {
                         // Suggestions are shown only when the lookup returns results; an empty
-                        // result leaves the previous list and its visibility as they were.
+                        // or failed lookup leaves the previous list and its visibility as they were.
                         List<string> results = await GetParagonData.start_getDrugList(e.NewTextValue);
-                        if (results.Count > 0)
+                        if (results != null && results.Count > 0)
                         {
                             ((MyPrescriptionsViewModel)BindingContext).UpdateSearchList.Execute(results);
                             DrugListView.IsVisible = true;
@@ -247,7 +254,7 @@ namespace ElvaRa.Views
                 else if (e.OldTextValue == null)
                 {
                     List<string> results = await GetParagonData.start_getDrugList(e.NewTextValue);
-                    if (results.Count > 0)
+                    if (results != null && results.Count > 0)
                     {
                         ((MyPrescriptionsViewModel)BindingContext).UpdateSearchList.Execute(results);
                         DrugListView.IsVisible = true;

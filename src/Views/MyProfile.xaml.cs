@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using ElvaRa.Controls;
 using ElvaRa.Services;
 using ElvaRa.ViewModels;
@@ -61,18 +62,21 @@ namespace ElvaRa.Views
             var picstream = await DependencyService.Get<IPicturePicker>().GetImageStreamAsync();
             if (picstream != null)
             {
-                // The stream factory hands back the same stream each time it is called, so the
-                // source is meant to be read once.
-                Image img = new Image { Source = ImageSource.FromStream(() => { return picstream; }), BackgroundColor = Color.Gray };
+                // The picture is read once, and the stream factory hands each view that shows it
+                // a stream of its own.
+                var picture = new MemoryStream();
+                await picstream.CopyToAsync(picture);
+                Image img = new Image { Source = ImageSource.FromStream(() => { return new MemoryStream(picture.ToArray()); }), BackgroundColor = Color.Gray };
+                var form = Content;
                 TapGestureRecognizer t = new TapGestureRecognizer();
                 t.Tapped += (sender2, args) =>
                 {
-                    Content = img;
+                    Content = form;
                     profilepic.Source = img.Source;
                 };
                 img.GestureRecognizers.Add(t);
-                // Replaces the whole page content with the chosen picture; tapping it sets it
-                // again and also copies it to profilepic.
+                // Shows the chosen picture over the whole page; tapping it brings the form back
+                // and also copies it to profilepic.
                 Content = img;
                 ((ImageButton)sender).Source = img.Source;
             }
@@ -82,11 +86,12 @@ namespace ElvaRa.Views
 
         /// <summary>
         /// Returning true stops the platform's default back navigation and opens the side menu
-        /// instead.
+        /// instead; during first-time setup there is no menu, and back does nothing.
         /// </summary>
         protected override bool OnBackButtonPressed()
         {
-            RootPage.IsPresented = true;
+            if (RootPage != null)
+                RootPage.IsPresented = true;
             return true;
         }
 

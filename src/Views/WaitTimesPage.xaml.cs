@@ -32,7 +32,6 @@ namespace ElvaRa.Views
             if (Connectivity.NetworkAccess != NetworkAccess.Internet)
             {
                 ListLocationItems.IsVisible = false;
-                // The background is not reset to its original color when the connection returns.
                 GridBack.BackgroundColor = Color.LightGray;
                 NoInternet.IsVisible = true;
                 NoInternet2.IsVisible = true;
@@ -41,6 +40,7 @@ namespace ElvaRa.Views
             else
             {
                 ListLocationItems.IsVisible = true;
+                GridBack.BackgroundColor = Color.Default;
                 NoInternet.IsVisible = false;
                 NoInternet2.IsVisible = false;
                 NoInternet3.IsVisible = false;

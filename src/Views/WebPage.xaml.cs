@@ -19,7 +19,7 @@ namespace ElvaRa.Views
 			base.Title = Title;
 			title = Title;
 			InitializeComponent();
-			WebContainer.Source = HttpUtility.HtmlEncode(url); 
+			WebContainer.Source = url; 
 		}
 
 		protected override void OnAppearing()

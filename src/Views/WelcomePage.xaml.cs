@@ -19,6 +19,7 @@ namespace ElvaRa.Views
     {
         private MainPage RootPage => Application.Current.MainPage as MainPage;
         bool timerrunning;
+        bool shown;
         private ScrollView scrollcontroler;
         private PanCardView.CarouselView CarouselNavItems;
         private GridCollectionView ListNavItems;
@@ -37,18 +38,6 @@ namespace ElvaRa.Views
         {
             InitializeComponent();
             NavigationPage.SetHasNavigationBar(this, false);
-
-            if (!timerrunning)
-            {
-                // Advances the banner every 10 seconds; returning true keeps the timer repeating.
-                Device.StartTimer(TimeSpan.FromSeconds(10), () =>
-                {
-                    CarouselNavItems.SelectedIndex = CarouselNavItems.SelectedIndex + 1;
-                    return true;
-                });
-
-                timerrunning = true;
-            }
 
             ListNavItems.ItemSelected += async (sender, e) =>
             {
@@ -135,17 +124,15 @@ namespace ElvaRa.Views
         {
             string[] urlParts = url.Split('/');
 
-            if (urlParts.Count() == 5)
+            // A link whose page segment isn't a number opens nothing.
+            int id;
+            if (urlParts.Count() == 5 && int.TryParse(urlParts[3], out id))
             {
-                // int.Parse throws on a non-numeric segment, so Preferences.Remove below is never
-                // reached in that case.
-                int id = int.Parse(urlParts[3]);
                 var page = RootPage.GetPageFromID(id, urlParts[4]);
                 RootPage.Detail.Navigation.PushAsync(page);
             }
-            else if (urlParts.Count() == 4 && urlParts[3] != null && urlParts[3] != "")
+            else if (urlParts.Count() == 4 && urlParts[3] != null && urlParts[3] != "" && int.TryParse(urlParts[3], out id))
             {
-                int id = int.Parse(urlParts[3]);
                 var page = RootPage.GetPageFromID(id, null);
                 RootPage.Detail.Navigation.PushAsync(page);
             }
@@ -173,6 +160,22 @@ namespace ElvaRa.Views
 
         protected override void OnAppearing()
         {
+            shown = true;
+            if (!timerrunning)
+            {
+                // Advances the banner every 10 seconds while the page is shown; returning true
+                // keeps the timer repeating, and its first tick after the page is left stops it.
+                Device.StartTimer(TimeSpan.FromSeconds(10), () =>
+                {
+                    if (!shown)
+                        return timerrunning = false;
+                    CarouselNavItems.SelectedIndex = CarouselNavItems.SelectedIndex + 1;
+                    return true;
+                });
+
+                timerrunning = true;
+            }
+
             // A pending deep link is handled before the analytics event and refresh, so the target
             // page is pushed on top of this one.
             var urlParams = Preferences.Get("ToLoad", null);
@@ -191,7 +194,7 @@ namespace ElvaRa.Views
 
         protected override void OnDisappearing()
         {
-            timerrunning = false;
+            shown = false;
 
             base.OnDisappearing();
         }

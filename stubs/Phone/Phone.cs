@@ -71,7 +71,7 @@ namespace ElvaRa.Phone
                     answer => args.Result.TrySetResult(answer != null && answer == args.Accept)));
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, "Xamarin.ShowActionSheet", (page, args) =>
                 Ask(args.Title, args.Buttons.Append(args.Cancel).Where(b => b != null).ToArray(),
-                    answer => args.Result.TrySetResult(answer ?? args.Cancel)));
+                    answer => args.Result.TrySetResult(answer)));
         }
 
         public bool OnMainThread => Thread.CurrentThread == mainThread;

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using ElvaRa.Helpers;
 using ElvaRa.Models;
 using ElvaRa.ViewModels;
@@ -12,10 +13,18 @@ namespace ElvaRa.Tests
 {
     public class AccountTests : PhoneTest
     {
+        const string Expired = "Your session has expired, Please login again.";
+
+        /// <summary>
+        /// Registers from the sign-in page that My Profile shows, as the app's main page, when no
+        /// one is signed in.
+        /// </summary>
         RegistrationPage Proceed(string email)
         {
             Phone.Launch();
-            OpenSignIn();
+            var menu = Shown<MenuPage>();
+            Phone.Run(() => menu.MyProfile(null, null));
+            Until(() => Top is SignInPage, "sign-in as the main page");
             Tap(Find<Button>(Shown<SignInPage>(), b => b.Text == "Sign Up"));
             var registration = Shown<RegistrationPage>();
             Type(registration.FindByName<Entry>("emailtxt"), email);
@@ -54,6 +63,7 @@ namespace ElvaRa.Tests
             Assert.Contains("Match Found!", Phone.Toasts);
             Assert.Equal("Sam", Phone.Run(() => new Database("RALVEVAN").GetItems<Profile>().Single().fst_nm));
             Assert.True(profile.FindByName<Button>("skipbton").IsVisible);
+            Assert.True(Phone.Run(() => profile.SendBackButtonPressed()));
 
             Tap(profile.FindByName<Button>("skipbton"));
             Until(() => Top is MainPage, "the main page");
@@ -64,9 +74,9 @@ namespace ElvaRa.Tests
         public void ARefusedRegistrationIsToldAndGoesNoFurther()
         {
             var registration = Proceed("pat.jones@example.org");
-            Until(() => Phone.Toasts.Any(), "the refusal");
+            Until(() => Phone.Toasts.Count == 2, "the refusal");
 
-            Assert.Equal(new[] { "There was an issue processing your request. Please try again later." }, Phone.Toasts);
+            Assert.Equal(new[] { Expired, "There was an issue processing your request. Please try again later." }, Phone.Toasts);
             Assert.Same(registration, Top);
             Assert.Null(Token);
         }
@@ -78,17 +88,33 @@ namespace ElvaRa.Tests
             Assert.True(create.FindByName<Frame>("Last4SSN").IsVisible);
 
             FindMe(create, "Jones", new DateTime(1980, 4, 12), "SSNText", null);
+            FindMe(create, "Jones", new DateTime(1980, 4, 12), "SSNText", "67a9");
+            // The page reappears and the answer is No, with the full number left empty.
+            Reappear(create, "No");
+            Tap(Find<Button>(create, b => b.Text == "Find Me"));
+            Reappear(create, "Yes");
             FindMe(create, "Jones", new DateTime(1980, 4, 13), "SSNText", "6789");
             Until(() => Phone.Toasts.Contains("No Match Found"), "no match");
             FindMe(create, "Jones", new DateTime(1980, 4, 12), "SSNText", "6789");
             Shown<MyProfile>();
-            Assert.Equal(new[] { "No Match Found", "Match Found!" }, Phone.Toasts);
+            Assert.Equal(new[] { Expired, "No Match Found", "Match Found!" }, Phone.Toasts);
+            NoCrash();
+        }
+
+        void Reappear(CreateAccountPage page, string answer)
+        {
+            var asked = Phone.Alerts.Count;
+            Phone.Answers.Enqueue(answer);
+            Phone.Run(() => { page.SendDisappearing(); page.SendAppearing(); });
+            Until(() => Phone.Alerts.Count == asked + 1, "asked again");
+            Phone.Run(() => { });
         }
 
         [Fact]
         public void MyProfileShowsTheStoredProfileByNameAndThePickedPicture()
         {
             Phone.PicturePath = Path.GetTempFileName();
+            File.WriteAllBytes(Phone.PicturePath, new byte[] { 1, 2, 3 });
             Phone.Launch();
             SignIn("pat.jones@example.org", "Heart#2024");
             Until(() => Top is MainPage, "signed in");
@@ -100,8 +126,18 @@ namespace ElvaRa.Tests
             Assert.Equal(("Female", "Caucasian", "Divorced", "LA"), (Shows("genderEntry"), Shows("raceEntry"), Shows("msEntry"), Shows("stateEntry")));
             Assert.Equal("5551234567", ((MyProfileViewModel)page.BindingContext).concatohone);
 
+            var form = page.Content;
             Tap(page.FindByName<ImageButton>("profilepic"));
             Until(() => page.Content is Image, "the picked picture");
+            var picture = (Image)page.Content;
+            Phone.Run(() => ((TapGestureRecognizer)picture.GestureRecognizers[0]).SendTapped(picture));
+            Assert.Same(form, page.Content);
+            foreach (var shown in new[] { picture.Source, page.FindByName<ImageButton>("profilepic").Source })
+            {
+                var read = new MemoryStream();
+                ((StreamImageSource)shown).Stream(CancellationToken.None).Result.CopyTo(read);
+                Assert.Equal(3, read.Length);
+            }
             NoCrash();
         }
 

@@ -38,6 +38,8 @@ namespace ElvaRa.Tests
             });
             Assert.Equal(new[] { "Childbirth Class", "CPR Training" }, ((EventPageViewModel)page.BindingContext).RALVEVANEvents.Select(e => e.EventName));
 
+            Detail(page, "Childbirth Class");
+            Phone.Run(() => Main.Detail.Navigation.PopAsync());
             var detail = Detail(page, "Childbirth Class");
             var register = detail.FindByName<Button>("Register");
             Assert.True(register.IsVisible);
@@ -63,12 +65,15 @@ namespace ElvaRa.Tests
             Phone.Run(() => CrossCalendars.Current.Calendars.AddRange(new[] { new Calendar { Name = "Personal" }, new Calendar { Name = "Work" } }));
             Phone.Answers.Enqueue("Work");
             Phone.Answers.Enqueue("Cancel");
+            Phone.Answers.Enqueue(null);
             var detail = Detail(Open<EventsPage>(MenuItemType.Events), "Diabetes Support Group");
 
             Tap(detail.FindByName<Button>("AddToCalendar"));
             Until(() => Phone.Toasts.Contains("Event Added"), "the event added");
             Tap(detail.FindByName<Button>("AddToCalendar"));
             Until(() => Phone.Alerts.Count == 2, "asked again");
+            Tap(detail.FindByName<Button>("AddToCalendar"));
+            Until(() => Phone.Alerts.Count == 3, "asked and dismissed");
 
             var added = Assert.Single(CrossCalendars.Current.Calendars[1].Events);
             Assert.Empty(CrossCalendars.Current.Calendars[0].Events);
@@ -76,6 +81,7 @@ namespace ElvaRa.Tests
             Assert.Equal((DateTime.Today.AddDays(2).AddHours(18), DateTime.Today.AddDays(2).AddHours(19.5)), (added.Start, added.End));
             Assert.Single(added.Reminders);
             Assert.Equal(new[] { "Event Added" }, Phone.Toasts);
+            NoCrash();
         }
 
         [Fact]

@@ -42,7 +42,14 @@ namespace ElvaRa.Tests
         [Fact]
         public void AnyMissingFieldOrAFailedPostIsToldAndNothingIsSent()
         {
+            Phone.Run(() =>
+            {
+                var database = new Database("RALVEVAN");
+                database.CreateTable<Profile>();
+                database.SaveItem(new Profile { fst_nm = "Ana", lst_nm = "Ruiz", e_mail_adr = "" });
+            });
             var page = Open<FeedbackPage>(MenuItemType.Feedback);
+            Assert.Equal((false, false, true), (page.FindByName<Frame>("frameFirstName").IsVisible, page.FindByName<Frame>("frameLastName").IsVisible, page.FindByName<Frame>("frameEmail").IsVisible));
             var sent = Api.Feedback.Count;
             Type(page.FindByName<Entry>("txtFirstName"), "Ana");
             Type(page.FindByName<Entry>("txtLastName"), "Ruiz");

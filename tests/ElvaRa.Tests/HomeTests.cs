@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using ElvaRa.Models;
 using ElvaRa.ViewModels;
 using ElvaRa.Views;
@@ -42,6 +43,7 @@ namespace ElvaRa.Tests
             var physicians = Field<ListView>(home, "physicianList");
             Select(physicians, viewModel.RALVEVANPhysicians.Single(p => p.PhysicianName == "Avery Stone"));
             Until(() => Current is WebPage page && page.Title == "Book an Appointment", "booking");
+            Assert.Equal("https://booking.example.org/stone?doctor=stone&source=app", ((UrlWebViewSource)Current.FindByName<WebView>("WebContainer").Source).Url);
             Back(home);
             Tap(Find<Button>(Row(physicians, viewModel.RALVEVANPhysicians.Single(p => p.PhysicianName == "Blake Rivera"))));
             Assert.Contains("tel:(555) 019-9887", Phone.OpenedLinks);
@@ -88,6 +90,32 @@ namespace ElvaRa.Tests
             Assert.Equal("1001", Phone.Run(() => tracker.FindByName<Entry>("txtSurgeryNumber").Text));
             Assert.Null(Preferences.Get("ToLoad", null));
             Assert.IsType<WelcomePage>(Phone.Run(() => Main.Detail.Navigation.NavigationStack[0]));
+        }
+
+        [Fact]
+        public void ALinkWithoutAPageNumberOpensNothingOnce()
+        {
+            Phone.Launch("https://surgerytracker.example/tracker/1001");
+            var home = Shown<WelcomePage>();
+
+            Assert.Null(Preferences.Get("ToLoad", null));
+            Assert.Same(home, Current);
+            NoCrash();
+        }
+
+        [Fact]
+        public void TheSlidesAdvanceOnlyWhileTheHomePageIsShown()
+        {
+            var home = Home();
+            var carousel = Field<PanCardView.CarouselView>(home, "CarouselNavItems");
+            Phone.Run(() => Main.NavigateFromMenu((int)MenuItemType.Locations));
+            Shown<LocationPage>();
+            var slide = Phone.Run(() => carousel.SelectedIndex);
+
+            Thread.Sleep(11000);
+            Assert.Equal(slide, Phone.Run(() => carousel.SelectedIndex));
+            Phone.Run(() => Main.NavigateFromMenu((int)MenuItemType.Welcome));
+            Assert.True(Phone.WaitFor(() => carousel.SelectedIndex != slide, 12), "the next slide");
         }
     }
 }

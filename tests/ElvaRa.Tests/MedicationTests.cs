@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using ElvaRa.Helpers;
 using ElvaRa.Models;
@@ -30,12 +31,17 @@ namespace ElvaRa.Tests
             Select(suggestions, "Metformin");
             Assert.Equal("Metformin", name.Text);
             Assert.False(suggestions.IsVisible);
+            Select(suggestions, null);
+            Assert.Equal("Metformin", name.Text);
             Type(page.FindByName<Entry>("PrescriptionStrength"), "500 mg");
             Tap(page.FindByName<Button>("SaveBtn"));
             Assert.Contains("Metformin 500 mg added", Phone.Toasts);
             var metformin = Assert.Single(ViewModel(page).Prescriptions);
 
             Select(page.FindByName<ListView>("MedCollection"), metformin);
+            Tap(Find<ImageButton>(page.FindByName<StackLayout>("UpdateOverlay")));
+            Select(page.FindByName<ListView>("MedCollection"), metformin);
+            Assert.True(page.FindByName<StackLayout>("UpdateOverlay").IsVisible);
             Assert.Equal("500 mg", page.FindByName<Entry>("UpdatePrescriptionStrength").Text);
             Type(page.FindByName<Entry>("UpdatePrescriptionStrength"), "850 mg");
             var row = Row(page.FindByName<ListView>("MedCollection"), metformin);
@@ -105,6 +111,9 @@ namespace ElvaRa.Tests
                 Tap(page.FindByName<Button>("saveBtn"));
                 Assert.Contains($" every {seconds} s ", Phone.Notifications[med.Id]);
             }
+            Type(page.FindByName<Entry>("frequencyTxt"), "1.5");
+            Tap(page.FindByName<Button>("saveBtn"));
+            Assert.Empty(Phone.Notifications);
         }
 
         [Fact]
@@ -133,6 +142,9 @@ namespace ElvaRa.Tests
             var stored = Phone.Run(() => new MyPrescriptionsViewModel()).Prescriptions;
 
             Assert.Equal(new[] { ("Omeprazole", "ecw"), ("Albuterol", "ecw") }, stored.Select(p => (p.PrescriptionDescription, p.Provider)));
+            var page = Open<MyPrescriptionsPage>(MenuItemType.MyPrescriptions);
+            Select(page.FindByName<ListView>("MedCollection"), ViewModel(page).Prescriptions[0]);
+            Assert.Equal(("Omeprazole", DateTime.Today), (page.FindByName<Entry>("UpdatePrescriptionDescription").Text, page.FindByName<DatePicker>("UpdatePrescriptionDate").Date));
         }
     }
 }

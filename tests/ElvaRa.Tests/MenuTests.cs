@@ -125,6 +125,22 @@ namespace ElvaRa.Tests
         }
 
         [Fact]
+        public void TheAboutPageLeftOnOneStackOpensOnAnother()
+        {
+            Phone.Answers.Enqueue("I don’t have a portal account.");
+            Phone.Answers.Enqueue("I don’t have a portal account.");
+            Phone.Launch();
+            Shown<WelcomePage>();
+
+            Phone.Run(() => Main.NavigateFromMenu((int)MenuItemType.Portal));
+            Until(() => Current is MyHealthProfileAboutPage, "the about page on the home stack");
+            Phone.Run(() => Main.NavigateFromMenu((int)MenuItemType.Locations));
+            Until(() => Current is LocationPage, "locations");
+            Phone.Run(() => Main.NavigateFromMenu((int)MenuItemType.Portal));
+            Until(() => Current is MyHealthProfileAboutPage, "the about page on the locations stack");
+        }
+
+        [Fact]
         public void FindMyCarAsksForLocationPermissionUntilItIsGranted()
         {
             Phone.GrantOnRequest = true;
@@ -163,6 +179,7 @@ namespace ElvaRa.Tests
             Select(tiles, section);
             Assert.Same(section, tiles.SelectedItem);
             Assert.IsType<WelcomePage>(Phone.Run(() => Main.GetPageFromID(99, null)));
+            Assert.Equal("https://calllog.sample-hospital.example/staging", Phone.Run(() => ((UrlWebViewSource)Main.GetPageFromID((int)MenuItemType.CallLog, null).FindByName<WebView>("WebContainer").Source).Url));
             Phone.Run(() => Main.NavigateFromMenu((int)MenuItemType.Providers));
             Until(() => Current is ProviderPage, "providers");
             var cached = Main.Detail;
@@ -173,6 +190,14 @@ namespace ElvaRa.Tests
             var first = Main.Detail;
             Phone.Run(() => Main.NavigateFromMenu((int)MenuItemType.SurgeryTracker, false, "1002"));
             Until(() => Main.Detail != first, "a fresh tracker");
+
+            Phone.Run(() => Main.NavigateFromMenu((int)MenuItemType.Welcome));
+            Phone.Run(() => Main.NavigateFromMenu((int)MenuItemType.SurgeryTracker, true, "1003"));
+            Until(() => Current is SurgeryListPage, "the tracker on the home stack");
+            Phone.Run(() => Main.Detail.Navigation.PopAsync());
+            Until(() => Current == home, "back home");
+            Phone.Run(() => Main.NavigateFromMenu((int)MenuItemType.SurgeryTracker, true, "1004"));
+            Until(() => Current is SurgeryListPage tracker && tracker.FindByName<Entry>("txtSurgeryNumber").Text == "1004", "the tracker on the second case");
         }
     }
 }
