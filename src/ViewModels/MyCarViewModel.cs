@@ -3,6 +3,7 @@ using ElvaRa.Models;
 using Microsoft.AppCenter.Crashes;
 using System;
 using System.Collections.ObjectModel;
+using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
@@ -85,17 +86,9 @@ namespace ElvaRa.ViewModels
         //Save current location of car
         public async void saveLoc()
         {
-            // A null result, or a failed request (permission denied, location off), leaves the
-            // previous saved state and preferences untouched.
-            Xamarin.Essentials.Location location = null;
-            try
-            {
-                location = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.High));
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            // No fix, or a failed request, leaves the previous saved state and preferences
+            // untouched.
+            var location = await GetLocationAsync(GeolocationAccuracy.High);
 
             if (location != null)
             {
@@ -127,20 +120,29 @@ namespace ElvaRa.ViewModels
             PinCollection = new ObservableCollection<CustomPin>();
             // Medium accuracy is enough here, as it only centres the view; the wider radius 1
             // shows more area than the 0.1 used for a parked car.
-            Xamarin.Essentials.Location location = null;
-            try
-            {
-                location = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium));
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
+            var location = await GetLocationAsync(GeolocationAccuracy.Medium);
             // Without a fix, or when the request fails, the map keeps its previous centre.
             if (location != null)
                 mypostion = new CustomPosition(new Position(location.Latitude, location.Longitude), 1);
             OnPropertyChanged("mypostion");
             OnPropertyChanged("PinCollection");
+        }
+
+        /// <summary>
+        /// The device's position, or null when it has no fix or the request fails (permission
+        /// denied, location off); a failure is reported.
+        /// </summary>
+        private static async Task<Xamarin.Essentials.Location> GetLocationAsync(GeolocationAccuracy accuracy)
+        {
+            try
+            {
+                return await Geolocation.GetLocationAsync(new GeolocationRequest(accuracy));
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+                return null;
+            }
         }
 
         // Navigate to current car location

@@ -131,7 +131,7 @@ namespace ElvaRa.Views
                 var page = RootPage.GetPageFromID(id, urlParts[4]);
                 RootPage.Detail.Navigation.PushAsync(page);
             }
-            else if (urlParts.Count() == 4 && urlParts[3] != null && urlParts[3] != "" && int.TryParse(urlParts[3], out id))
+            else if (urlParts.Count() == 4 && int.TryParse(urlParts[3], out id))
             {
                 var page = RootPage.GetPageFromID(id, null);
                 RootPage.Detail.Navigation.PushAsync(page);

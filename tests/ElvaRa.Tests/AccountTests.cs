@@ -144,12 +144,7 @@ namespace ElvaRa.Tests
         [Fact]
         public void ACodeOutsideItsListLeavesItsPickerEmptyAndAKnownCodePicksItsEntry()
         {
-            Phone.Run(() =>
-            {
-                var database = new Database("RALVEVAN");
-                database.CreateTable<Profile>();
-                database.SaveItem(new Profile { rac_cd = 99999, mry_sta_cd = 2298 });
-            });
+            Store(new Profile { rac_cd = 99999, mry_sta_cd = 2298 });
             var viewModel = Phone.Run(() => new MyProfileViewModel());
 
             Assert.Null(viewModel.raceindex);

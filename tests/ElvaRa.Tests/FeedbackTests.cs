@@ -42,12 +42,7 @@ namespace ElvaRa.Tests
         [Fact]
         public void AnyMissingFieldOrAFailedPostIsToldAndNothingIsSent()
         {
-            Phone.Run(() =>
-            {
-                var database = new Database("RALVEVAN");
-                database.CreateTable<Profile>();
-                database.SaveItem(new Profile { fst_nm = "Ana", lst_nm = "Ruiz", e_mail_adr = "" });
-            });
+            Store(new Profile { fst_nm = "Ana", lst_nm = "Ruiz", e_mail_adr = "" });
             var page = Open<FeedbackPage>(MenuItemType.Feedback);
             Assert.Equal((false, false, true), (page.FindByName<Frame>("frameFirstName").IsVisible, page.FindByName<Frame>("frameLastName").IsVisible, page.FindByName<Frame>("frameEmail").IsVisible));
             var sent = Api.Feedback.Count;

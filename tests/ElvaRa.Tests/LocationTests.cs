@@ -81,12 +81,7 @@ namespace ElvaRa.Tests
         [Fact]
         public void AWaitTimeWhoseLocationIsNotStoredIsLeftOut()
         {
-            Phone.Run(() =>
-            {
-                var database = new Database("RALVEVAN");
-                database.CreateTable<Location>();
-                database.SaveItem(new Location { Identifier = 2, Name = "Express Care North" });
-            });
+            Store(new Location { Identifier = 2, Name = "Express Care North" });
 
             var times = Phone.Run(() => GetLoctionData.start_getWaitTimes()).Result;
             Assert.Equal(new[] { "Express Care North" }, times.Select(t => t.location.Name));

@@ -7,6 +7,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
+using ElvaRa.Helpers;
 using ElvaRa.Models;
 using ElvaRa.Server;
 using ElvaRa.Views;
@@ -115,6 +116,19 @@ namespace ElvaRa.Tests
         /// The signed-in patient's token, or null.
         /// </summary>
         protected object Token => Phone.Run(() => Application.Current.Properties.TryGetValue("access_token", out var token) ? token : null);
+
+        /// <summary>
+        /// Stores the item in the app's database, as a download or an earlier visit would.
+        /// </summary>
+        protected void Store<T>(T item) where T : BaseItem, new()
+        {
+            Phone.Run(() =>
+            {
+                var database = new Database("RALVEVAN");
+                database.CreateTable<T>();
+                database.SaveItem(item);
+            });
+        }
 
         protected MainPage Main => Phone.Run(() => (MainPage)Application.Current.MainPage);
 
