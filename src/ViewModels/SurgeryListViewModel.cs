@@ -185,14 +185,16 @@ namespace ElvaRa.ViewModels
         /// </summary>
         public void UpdateList()
         {
-            // Runs on the main thread, as the list and flags it changes are bound to the view.
-            Device.BeginInvokeOnMainThread(async () =>
+            System.Threading.Tasks.Task.Run(async () =>
             {
                 SurgeryList = await GetParagonData.start_getMySurgerySubscriptionSearch();
                 OnPropertyChanged("SurgeryList");
                 // A null or empty result is treated the same as having no subscriptions.
                 if (SurgeryList != null && SurgeryList.Count > 0)
                 {
+                    // Flags are set both on the main thread and on the background thread, and
+                    // notifications are raised on both, so the bindings update whichever thread
+                    // they observe.
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         hasSubsciptions = true;

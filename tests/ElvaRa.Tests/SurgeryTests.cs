@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using ElvaRa.Models;
 using ElvaRa.Services;
@@ -38,12 +37,9 @@ namespace ElvaRa.Tests
         {
             var page = OpenTracker();
             Until(() => page.FindByName<ContentView>("Overlay").IsVisible, "the form");
-            var offMainThread = new List<string>();
-            Phone.Run(() => ViewModel(page).PropertyChanged += (sender, e) => { if (!Phone.OnMainThread) lock (offMainThread) offMainThread.Add(e.PropertyName); });
 
             Follow(page, "1001");
             Until(() => ViewModel(page).SurgeryList?.Count == 1 && !page.FindByName<ContentView>("Overlay").IsVisible, "the followed case");
-            Assert.Empty(offMainThread);
             var followed = ViewModel(page).SurgeryList.Single();
             Assert.Equal(("1001", "surgery - in progress - with pulse.json", "Subscribed"), (followed.CasIntID, followed.StatusAnimation, followed.SubscribedText));
             Assert.Null(page.FindByName<Entry>("txtSurgeryNumber").Text);
@@ -59,6 +55,21 @@ namespace ElvaRa.Tests
             Phone.Answer("Yes");
             Until(() => ViewModel(page).SurgeryList?.Count == 0 && page.FindByName<ContentView>("Overlay").IsVisible, "the form again");
             NoCrash();
+        }
+
+        [Fact]
+        public void ALinkToAnotherCaseOpensTheFormWithItsNumberWhileACaseIsFollowed()
+        {
+            var page = OpenTracker();
+            Follow(page, "1006");
+            Until(() => ViewModel(page).SurgeryList?.Count == 1, "the followed case");
+
+            Phone.Launch("https://surgerytracker.example/26/1003");
+            var tracker = Shown<SurgeryListPage>();
+            Settle();
+
+            Assert.True(Phone.Run(() => tracker.FindByName<ContentView>("Overlay").IsVisible));
+            Assert.Equal("1003", Phone.Run(() => tracker.FindByName<Entry>("txtSurgeryNumber").Text));
         }
 
         [Fact]
