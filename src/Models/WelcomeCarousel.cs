@@ -3,7 +3,7 @@ using ElvaRa.Helpers;
 namespace ElvaRa.Models
 {
     /// <summary>
-    /// A home page slide. NavigationPage is a menu id; 9 means the slide's button opens
+    /// A home page slide. NavigationPage is a menu id; ExternalURL means the slide's button opens
     /// NavigationURL instead.
     /// </summary>
     public class WelcomeCarousel : BaseItem

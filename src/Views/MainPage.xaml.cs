@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ElvaRa.Helpers;
+using ElvaRa.Models;
 using System.Threading.Tasks;
 using Microsoft.AppCenter.Analytics;
 
@@ -21,9 +22,9 @@ namespace ElvaRa.Views
 			// clears IsPresented to close it.
 			this.MasterBehavior = MasterBehavior.Popover;
 
-            // Id 0 maps to the detail navigation page built in XAML, so the welcome entry reuses
-            // it instead of building a second one.
-            MenuPages.Add(0, (NavigationPage)Detail);
+            // Welcome maps to the detail navigation page built in XAML, so the welcome entry
+            // reuses it instead of building a second one.
+            MenuPages.Add((int)MenuItemType.Welcome, (NavigationPage)Detail);
 		}
 
         protected override void OnAppearing()
@@ -33,58 +34,58 @@ namespace ElvaRa.Views
         }
 
         /// <summary>
-        /// Unknown ids fall back to WelcomePage. Only ids 26 and 29 read extra; the other cases
+        /// Unknown ids fall back to WelcomePage. Only SurgeryTracker and Survey read extra; the other cases
         /// ignore it.
         /// </summary>
         public ContentPage GetPageFromID(int id, string extra)
         {
             switch (id)
             {
-                case 1:
+                case (int)MenuItemType.CallLog:
                     return new WebPage("https://calllog.sample-hospital.example/staging", "CallLog");
-                case 6:
+                case (int)MenuItemType.Book:
 					return new WebPage("https://appointments.sample-hospital.example/", "Book an Appointment");
-				case 7:
+				case (int)MenuItemType.DesktopWeb:
                     return new WebPage("https://paymybill.sample-hospital.example/s/guest-payment", "Pay My Bill");
-                case 3:
+                case (int)MenuItemType.Locations:
                     return new LocationPage();
-                case 8:
+                case (int)MenuItemType.Feedback:
                     return new FeedbackPage();
-                case 10:
+                case (int)MenuItemType.MyPrescriptions:
                     return new MyPrescriptionsPage();
-                case 11:
+                case (int)MenuItemType.MyProfile:
                     return new MyProfile(false);
-                case 12:
+                case (int)MenuItemType.VirtualTour:
                     return new WebPage("https://tour.sample-hospital.example/tour", "Virtual Tour");
-                case 16:
+                case (int)MenuItemType.SelfServiceReset:
                     return new WebPage("https://selfservice.sample-hospital.example/m/mReset", "Reset Password");
-                case 18:
+                case (int)MenuItemType.SelfServiceUnlock:
                     return new WebPage("https://selfservice.sample-hospital.example/m/mUnlock", "Unlock Account");
-                case 17:
+                case (int)MenuItemType.SelfServiceAccount:
 					return new WebPage("https://selfservice.sample-hospital.example/m/mAuthorization.do?isMobile=true", "Account");
-                case 19:
+                case (int)MenuItemType.Careers:
                     return new WebPage("https://careers.sample-hospital.example/#/search", "Careers");
-                case 4:
+                case (int)MenuItemType.Car:
                     return new MyCarPage();
-                case 20:
+                case (int)MenuItemType.CorpDir:
                     return new CorporateDir();
-                case 21:
+                case (int)MenuItemType.Allergies:
                     return new MyAllergiesPage();
-                case 22:
+                case (int)MenuItemType.WaitTimes:
                     return new WaitTimesPage();
-                case 23:
+                case (int)MenuItemType.MyHealthProfileAboutPage:
                     return new MyHealthProfileAboutPage();
-                case 24:
+                case (int)MenuItemType.Settings:
                     return new SettingsPage();
-                case 25:
+                case (int)MenuItemType.MyPharmacy:
 					return new WebPage("https://pharmacy.sample-hospital.example/", "My Pharmacy");
-				case 26:
+				case (int)MenuItemType.SurgeryTracker:
                     return new SurgeryListPage(extra);
-                case 27:
+                case (int)MenuItemType.Events:
                     return new EventsPage();
-                case 28:
+                case (int)MenuItemType.Providers:
                     return new ProviderPage();
-                case 29:
+                case (int)MenuItemType.Survey:
                     return new StarRatingPage(extra);
                 default:
                     return new WelcomePage();
@@ -108,9 +109,9 @@ namespace ElvaRa.Views
             }
             else
             {
-                // Id 14 opens no page. It asks which portal app to launch and hands off to another
+                // Portal opens no page. It asks which portal app to launch and hands off to another
                 // app.
-                if (id == 14)
+                if (id == (int)MenuItemType.Portal)
                 {
                     // Cancel or dismissing the sheet gives a non-matching answer, which falls to
                     // the default case. That value is still sent to analytics.
@@ -129,14 +130,14 @@ namespace ElvaRa.Views
                             DependencyService.Get<Controls.ILaunchApp>().Show("com.ecw.healowmom");
                             break;
                         case "I don’t have a portal account.":
-                            NavigateFromDetail(23, extra);
+                            NavigateFromDetail((int)MenuItemType.MyHealthProfileAboutPage, extra);
                             break;
                         default:
                             break;
                     }
 
                 }
-                else if (id == 4)
+                else if (id == (int)MenuItemType.Car)
                 {
                     if (DependencyService.Get<Helpers.PermissionHelper>().hasLocationPermission())
                     {
@@ -227,7 +228,7 @@ namespace ElvaRa.Views
         {
             
             // Same portal choice as in NavigateFromMenu, reached from inside a detail page.
-            if (id == 14)
+            if (id == (int)MenuItemType.Portal)
             {
                 string answer = await DisplayActionSheet("Which Portal Would You Like to Connect to?", "Cancel", null, "My Health Profile", "Healow Mom",
                     "I don’t have a portal account.");
@@ -244,7 +245,7 @@ namespace ElvaRa.Views
                         DependencyService.Get<Controls.ILaunchApp>().Show("com.ecw.healowmom");
                         break;
                     case "I don’t have a portal account.":
-                        NavigateFromDetail(23, extra);
+                        NavigateFromDetail((int)MenuItemType.MyHealthProfileAboutPage, extra);
                         break;
                     default:
                         break;
@@ -254,7 +255,7 @@ namespace ElvaRa.Views
                 return;
 
             }
-            else if (id == 4)
+            else if (id == (int)MenuItemType.Car)
             {
                 if(DependencyService.Get<Helpers.PermissionHelper>().hasLocationPermission())
                 {

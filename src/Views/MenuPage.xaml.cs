@@ -130,7 +130,7 @@ namespace ElvaRa.Views
         public async void MyProfile(object sender, EventArgs args)
         {
 
-            await RootPage.NavigateFromMenu(11);
+            await RootPage.NavigateFromMenu((int)MenuItemType.MyProfile);
 
 
         }
@@ -145,7 +145,7 @@ namespace ElvaRa.Views
 
         private void SettingButton_Clicked(object sender, EventArgs e)
         {
-           RootPage.NavigateFromMenu(24);
+           RootPage.NavigateFromMenu((int)MenuItemType.Settings);
         }
 
         private void btnSurvey_Clicked(object sender, EventArgs e)
@@ -159,7 +159,7 @@ namespace ElvaRa.Views
                 List<Survey> list = db.Query<Survey>("Select * from Survey Where Complete = 0 Order By TimeReceived desc");
 
                 // The survey page receives reason and reason type joined by a pipe.
-                RootPage.NavigateFromMenu(29, false, list[0].Reason + "|" + list[0].ReasonType);
+                RootPage.NavigateFromMenu((int)MenuItemType.Survey, false, list[0].Reason + "|" + list[0].ReasonType);
             }
             else
             {

@@ -46,10 +46,10 @@ namespace ElvaRa.Views
                     return;
                 }
 
-                // Menu id 5 is ignored and its selection is left in place; every other id
+                // A section id is ignored and its selection is left in place; every other id
                 // navigates through the root page.
                 var item = (int)((Models.HomeMenuItem)e.SelectedItem).Id;
-                if(item == 5)
+                if(item == (int)MenuItemType.Section)
                 {
                     return;
                 }
@@ -202,17 +202,17 @@ namespace ElvaRa.Views
         public void MoreDetails(object sender, EventArgs args)
         {
             var item = (WelcomeCarousel)((Button)sender).BindingContext;
-            var pageid = (int)item.NavigationPage;
+            var pageid = item.NavigationPage;
 
-            // Banner target 9 means an external link in NavigationURL; other values are menu ids
-            // for the root page.
-            if ((int)pageid == 9)
+            // Banner target ExternalURL means an external link in NavigationURL; other values are
+            // menu ids for the root page.
+            if (pageid == (int)MenuItemType.ExternalURL)
             {
                 Device.OpenUri(new Uri(item.NavigationURL));
             }
             else
             {
-                RootPage.NavigateFromMenu((int)pageid, true);
+                RootPage.NavigateFromMenu(pageid, true);
             }
         }
 
@@ -325,14 +325,14 @@ namespace ElvaRa.Views
 
         private void ViewAllEventsButton_Clicked(object sender, EventArgs e)
         {
-            // Menu id 27 is the full event list.
-            RootPage.NavigateFromMenu(27, true);
+            // Events is the full event list.
+            RootPage.NavigateFromMenu((int)MenuItemType.Events, true);
         }
 
         private void SeeAllProvidersButton_Clicked(object sender, EventArgs e)
         {
-            // Menu id 28 is the full provider list.
-            RootPage.NavigateFromMenu(28, true);
+            // Providers is the full provider list.
+            RootPage.NavigateFromMenu((int)MenuItemType.Providers, true);
         }
 
         private async void Share_Clicked(object sender, EventArgs e)
