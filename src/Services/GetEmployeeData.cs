@@ -176,12 +176,12 @@ namespace ElvaRa.Services
         public static bool start_UpdateCorpDirDB(string body)
         {
 
-            List<CorpDir> coveachers = JsonConvert.DeserializeObject<List<CorpDir>>(body);
+            List<CorpDir> staff = JsonConvert.DeserializeObject<List<CorpDir>>(body);
             db = new Database("RALVEVAN");
             db.CreateTable<CorpDir>();
             db.DeleteAll<CorpDir>();
 
-            foreach (CorpDir item in coveachers)
+            foreach (CorpDir item in staff)
             {
                 // Setting Id to zero lets the database assign its own key instead of keeping the
                 // server's value. PersonCode is cleared so it is never stored on the device.
@@ -198,12 +198,12 @@ namespace ElvaRa.Services
         public static bool start_UpdateDepartDirDB(string body)
         {
 
-            List<Department> coveachers = JsonConvert.DeserializeObject<List<Department>>(body);
+            List<Department> departments = JsonConvert.DeserializeObject<List<Department>>(body);
             db = new Database("RALVEVAN");
             db.CreateTable<Department>();
             db.DeleteAll<Department>();
 
-            foreach (Department item in coveachers)
+            foreach (Department item in departments)
             {
                 // The server's id is kept in DepartmentId before Id is cleared, because Id becomes
                 // the local key the database assigns.

@@ -103,7 +103,7 @@ namespace ElvaRa.Services
         /// Sends last name, SSN and date of birth to match the signed-in user to a patient record,
         /// then replaces the local profile with the result.
         /// </summary>
-        public static async Task<bool> start_getMatchAsync(string LstName, DateTime DaOB, int SSN)
+        public static async Task<bool> start_getMatchAsync(string LastName, DateTime DateOfBirth, int SSN)
         {
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
@@ -116,7 +116,7 @@ namespace ElvaRa.Services
                         string Token = Application.Current.Properties["access_token"].ToString();
                         // The SSN goes out as a JSON number, so leading zeros are not kept.
                         // Json.NET writes the date in ISO 8601 form.
-                        var json = JsonConvert.SerializeObject(new { lastName = LstName, ssn = SSN, dob = DaOB });
+                        var json = JsonConvert.SerializeObject(new { lastName = LastName, ssn = SSN, dob = DateOfBirth });
                         var httpClient = new HttpClient();
 
 
@@ -242,7 +242,7 @@ namespace ElvaRa.Services
         /// Returns true only when the server accepts the logout. The token stays in
         /// Application.Current.Properties afterwards.
         /// </summary>
-        public static async Task<bool> start_LogOuttAsync()
+        public static async Task<bool> start_LogOutAsync()
         {
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
@@ -338,13 +338,13 @@ namespace ElvaRa.Services
                     string device;
                     if (Device.RuntimePlatform == "iOS")
                     {
-                        var device2 = await OneSignal.Current.IdsAvailableAsync();
-                        device = device2.PlayerId;
+                        var ids = await OneSignal.Current.IdsAvailableAsync();
+                        device = ids.PlayerId;
                     }
                     else
                     {
-                        var device2 = await AppCenter.GetInstallIdAsync();
-                        device = device2.ToString();
+                        var installId = await AppCenter.GetInstallIdAsync();
+                        device = installId.ToString();
                     }
                     var httpClient = new HttpClient();
                     var request = new HttpRequestMessage(HttpMethod.Get, string.Format(baseurl + "/api/Surgery?device=" + device, ""));
@@ -422,13 +422,13 @@ namespace ElvaRa.Services
                     string device;
                     if (Device.RuntimePlatform == "iOS")
                     {
-                        var device2 = await OneSignal.Current.IdsAvailableAsync();
-                        device = device2.PlayerId;
+                        var ids = await OneSignal.Current.IdsAvailableAsync();
+                        device = ids.PlayerId;
                     }
                     else
                     {
-                        var device2 = await AppCenter.GetInstallIdAsync();
-                        device = device2.ToString();
+                        var installId = await AppCenter.GetInstallIdAsync();
+                        device = installId.ToString();
                     }
                     var httpClient = new HttpClient();
                     var request = new HttpRequestMessage(HttpMethod.Get, string.Format(baseurl + "/api/Surgery?search=" + Uri.EscapeDataString(Search) + "&device=" + device, ""));
@@ -501,13 +501,13 @@ namespace ElvaRa.Services
                     string device;
                     if (Device.RuntimePlatform == "iOS")
                     {
-                        var device2 = await OneSignal.Current.IdsAvailableAsync();
-                        device = device2.PlayerId;
+                        var ids = await OneSignal.Current.IdsAvailableAsync();
+                        device = ids.PlayerId;
                     }
                     else
                     {
-                        var device2 = await AppCenter.GetInstallIdAsync();
-                        device = device2.ToString();
+                        var installId = await AppCenter.GetInstallIdAsync();
+                        device = installId.ToString();
                     }
                     var httpClient = new HttpClient();
                     var request = new HttpRequestMessage(HttpMethod.Get, string.Format(baseurl + "/api/Surgery/Subscription?device=" + device, ""));
@@ -581,13 +581,13 @@ namespace ElvaRa.Services
                     string device;
                     if (Device.RuntimePlatform == "iOS")
                     {
-                        var device2 = await OneSignal.Current.IdsAvailableAsync();
-                        device = device2.PlayerId;
+                        var ids = await OneSignal.Current.IdsAvailableAsync();
+                        device = ids.PlayerId;
                     }
                     else
                     {
-                        var device2 = await AppCenter.GetInstallIdAsync();
-                        device = device2.ToString();
+                        var installId = await AppCenter.GetInstallIdAsync();
+                        device = installId.ToString();
                     }
                     var json = JsonConvert.SerializeObject(new
                     {
@@ -639,13 +639,13 @@ namespace ElvaRa.Services
                     string device;
                     if (Device.RuntimePlatform == "iOS")
                     {
-                        var device2 = await OneSignal.Current.IdsAvailableAsync();
-                        device = device2.PlayerId;
+                        var ids = await OneSignal.Current.IdsAvailableAsync();
+                        device = ids.PlayerId;
                     }
                     else
                     {
-                        var device2 = await AppCenter.GetInstallIdAsync();
-                        device = device2.ToString();
+                        var installId = await AppCenter.GetInstallIdAsync();
+                        device = installId.ToString();
                     }
                     var json = JsonConvert.SerializeObject(new
                     {
@@ -695,15 +695,15 @@ namespace ElvaRa.Services
                     string devicetype;
                     if (Device.RuntimePlatform == "iOS")
                     {
-                        var device2 = await OneSignal.Current.IdsAvailableAsync();
+                        var ids = await OneSignal.Current.IdsAvailableAsync();
                         devicetype = "iOS";
-                        device = device2.PlayerId;
+                        device = ids.PlayerId;
                     }
                     else
                     {
-                        var device2 = await AppCenter.GetInstallIdAsync();
+                        var installId = await AppCenter.GetInstallIdAsync();
                         devicetype = "Android";
-                        device = device2.ToString();
+                        device = installId.ToString();
                     }
                     feedBack.DeviceType = devicetype;
                     feedBack.DeviceID = device;
@@ -745,13 +745,13 @@ namespace ElvaRa.Services
                     string device;
                     if (Device.RuntimePlatform == "iOS")
                     {
-                        var device2 = await OneSignal.Current.IdsAvailableAsync();
-                        device = device2.PlayerId;
+                        var ids = await OneSignal.Current.IdsAvailableAsync();
+                        device = ids.PlayerId;
                     }
                     else
                     {
-                        var device2 = await AppCenter.GetInstallIdAsync();
-                        device = device2.ToString();
+                        var installId = await AppCenter.GetInstallIdAsync();
+                        device = installId.ToString();
                     }
                     var httpClient = new HttpClient();
                     var request = new HttpRequestMessage(HttpMethod.Get, string.Format(baseurl + "/api/Feedback/Rating?DeviceID=" + device, ""));
@@ -812,13 +812,13 @@ namespace ElvaRa.Services
                     string device;
                     if (Device.RuntimePlatform == "iOS")
                     {
-                        var device2 = await OneSignal.Current.IdsAvailableAsync();
-                        device = device2.PlayerId;
+                        var ids = await OneSignal.Current.IdsAvailableAsync();
+                        device = ids.PlayerId;
                     }
                     else
                     {
-                        var device2 = await AppCenter.GetInstallIdAsync();
-                        device = device2.ToString();
+                        var installId = await AppCenter.GetInstallIdAsync();
+                        device = installId.ToString();
                     }
                     feedBack.DeviceID = device;
 
@@ -852,12 +852,12 @@ namespace ElvaRa.Services
         public static bool start_UpdateProfileDB(string body)
         {
 
-            List<Profile> Prescriptions = JsonConvert.DeserializeObject<List<Profile>>(body);
+            List<Profile> Profiles = JsonConvert.DeserializeObject<List<Profile>>(body);
 
             db = new Database("RALVEVAN");
             db.CreateTable<Profile>();
             db.DeleteAll<Profile>();
-            foreach (Profile s in Prescriptions)
+            foreach (Profile s in Profiles)
             {
                 // Clears the server's Id before saving so it is not reused as the local key.
                 s.Id = 0;

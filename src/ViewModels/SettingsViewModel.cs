@@ -45,8 +45,8 @@ namespace ElvaRa.ViewModels
                 }
                 else
                 {
-                    var aa = await Microsoft.AppCenter.AppCenter.GetInstallIdAsync();
-                    DeviceID = aa.ToString();
+                    var installId = await Microsoft.AppCenter.AppCenter.GetInstallIdAsync();
+                    DeviceID = installId.ToString();
                 }
 
                 // DeviceID has no notifying setter, so the change has to be raised by hand.

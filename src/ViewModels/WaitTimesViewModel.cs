@@ -37,8 +37,8 @@ namespace ElvaRa.ViewModels
             // whole collection is replaced and then announced.
             Task.Run(async () =>
             {
-                GetLoctionData.start_get();
-                ExpressCareList = await GetLoctionData.start_getWaitTimes();
+                GetLocationData.start_get();
+                ExpressCareList = await GetLocationData.start_getWaitTimes();
                 OnPropertyChanged("ExpressCareList");
             });
         }

@@ -66,7 +66,7 @@ namespace ElvaRa.Views
 
             // Called on every appearance after the visit is tracked, not once at construction;
             // the list and pins are then built again from the fresh download.
-            GetLoctionData.start_get();
+            GetLocationData.start_get();
             BindingContext = new LocationViewModel();
         }
 

@@ -113,7 +113,7 @@ namespace ElvaRa.Views
         }
         public async void SignOutAsync(object sender, EventArgs args)
         {
-           if (await Services.GetParagonData.start_LogOuttAsync())
+           if (await Services.GetParagonData.start_LogOutAsync())
            {
                 // The stored token is dropped only when the server logout reports success.
                 Application.Current.Properties.Remove("access_token");

@@ -83,7 +83,7 @@ namespace ElvaRa.Tests
         {
             Store(new Location { Identifier = 2, Name = "Express Care North" });
 
-            var times = Phone.Run(() => GetLoctionData.start_getWaitTimes()).Result;
+            var times = Phone.Run(() => GetLocationData.start_getWaitTimes()).Result;
             Assert.Equal(new[] { "Express Care North" }, times.Select(t => t.location.Name));
         }
     }

@@ -17,7 +17,7 @@ using Location = ElvaRa.Models.Location;
 
 namespace ElvaRa.Services
 {
-    class GetLoctionData
+    class GetLocationData
     {
         private static string baseurl = $"{AppResources.BRGAPI}/api/location";
 
@@ -54,12 +54,12 @@ namespace ElvaRa.Services
                         // text.
                         contents = contents.Replace("\"Null\"", "null").Replace("\"null\"", "null").Replace("\"NULL\"", "null");
                     }
-                    List<Location> coveachers = JsonConvert.DeserializeObject<List<Location>>(contents);
+                    List<Location> locations = JsonConvert.DeserializeObject<List<Location>>(contents);
                     db = new Database("RALVEVAN");
                     db.CreateTable<Location>();
                     db.DeleteAll<Location>();
 
-                    foreach (Location item in coveachers)
+                    foreach (Location item in locations)
                     {
                         // The server id is kept in Identifier, which the wait-time lookup later
                         // uses to match a care site to its location.
