@@ -81,7 +81,7 @@ namespace ElvaRa.Models
             }
         }
 
-        public int FoodCount { get; set; }
+        public int ItemCount { get; set; }
         public HomeMenuItemGroup(string name, string shortName, bool expanded = false, string icon = null, MenuItemType menuItemType = MenuItemType.Section)
         {
             Name = name;

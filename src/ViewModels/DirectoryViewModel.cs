@@ -19,7 +19,7 @@ namespace ElvaRa.ViewModels
         private readonly Database database;
         public ObservableCollection<CorpDir> Dirs { get; set; }
         public ObservableCollection<CorpDir> CorpDirsOriginal { get; set; }
-        public ObservableCollection<CorpDir> DaptDirsOriginal { get; set; }
+        public ObservableCollection<CorpDir> DeptDirsOriginal { get; set; }
         public string SearchText { get; set; }
         public int SelectedSegment { get; set; }
         public Command SearchChanged { get; set; }
@@ -34,7 +34,7 @@ namespace ElvaRa.ViewModels
             
             Dirs = new ObservableCollection<CorpDir>();
             CorpDirsOriginal = new ObservableCollection<CorpDir>();
-            DaptDirsOriginal = new ObservableCollection<CorpDir>();
+            DeptDirsOriginal = new ObservableCollection<CorpDir>();
 
             SearchChanged = new Command<string>(searchchanged);
             SegmentChanged = new Command<int>(segmentchanged);
@@ -94,7 +94,7 @@ namespace ElvaRa.ViewModels
                     c.IconColor = "#0c8bc2";
                 }
 
-                DaptDirsOriginal.Add(c);
+                DeptDirsOriginal.Add(c);
             }
         }
         /// <summary>
@@ -120,11 +120,11 @@ namespace ElvaRa.ViewModels
             {
                 if (SearchText == null)
                 {
-                    Dirs = new ObservableCollection<CorpDir>(DaptDirsOriginal.OrderBy(i => i.LastName));
+                    Dirs = new ObservableCollection<CorpDir>(DeptDirsOriginal.OrderBy(i => i.LastName));
                 }
                 else
                 {
-                    Dirs = new ObservableCollection<CorpDir>(DaptDirsOriginal.Where(w => w.LastName.ToUpper().StartsWith(SearchText.ToUpper())).OrderBy(i => i.LastName));
+                    Dirs = new ObservableCollection<CorpDir>(DeptDirsOriginal.Where(w => w.LastName.ToUpper().StartsWith(SearchText.ToUpper())).OrderBy(i => i.LastName));
                 }
             }
         }
@@ -154,7 +154,7 @@ namespace ElvaRa.ViewModels
                     CorpDirsOriginal.Add(c);
                 }
 
-                DaptDirsOriginal.Clear();
+                DeptDirsOriginal.Clear();
                 foreach (CorpDir c in database.Query<CorpDir>("Select Id, BatchId as PersonCode, '' as FirstName, null as MiddleInitial, LocationDesc as LastName, AddressLine1 || ' ' || AddressLine2 as AssignmentTitle, PhoneNumber,Locality || ' , ' || UPPER(SUBSTR(StateProvinceName, 1, 1)) || LOWER(SUBSTR(StateProvinceName, 2))  || ' , ' || ZipPostal as LocationDesc,AddressLine1,AddressLine2,Locality,StateProvinceName,ZipPostal,null as Initials, null as IconColor from Department"))
                 {
                     c.Initials = c.LastName.Substring(0,1);
@@ -172,7 +172,7 @@ namespace ElvaRa.ViewModels
                         c.IconColor = "#0c8bc2";
                     }
 
-                    DaptDirsOriginal.Add(c);
+                    DeptDirsOriginal.Add(c);
                 }
                 UpdateList(SelectedSegment);
                 OnPropertyChanged("Dirs");
@@ -216,7 +216,7 @@ namespace ElvaRa.ViewModels
                 // first, and Dirs is rebuilt after it as after the person fetch.
                 if (await GetEmployeeData.start_getDepartDirectoryAsync())
                 {
-                    DaptDirsOriginal.Clear();
+                    DeptDirsOriginal.Clear();
                     foreach (CorpDir c in database.Query<CorpDir>("Select Id, BatchId as PersonCode, '' as FirstName, null as MiddleInitial, LocationDesc as LastName, AddressLine1 || ' ' || AddressLine2 as AssignmentTitle, PhoneNumber,Locality || ' , ' || UPPER(SUBSTR(StateProvinceName, 1, 1)) || LOWER(SUBSTR(StateProvinceName, 2)) || ' , ' || ZipPostal as LocationDesc,AddressLine1,AddressLine2,Locality,StateProvinceName,ZipPostal,null as Initials, null as IconColor from Department"))
                     {
                         c.Initials = c.LastName.Substring(0, 1);
@@ -234,7 +234,7 @@ namespace ElvaRa.ViewModels
                             c.IconColor = "#0c8bc2";
                         }
 
-                        DaptDirsOriginal.Add(c);
+                        DeptDirsOriginal.Add(c);
                     }
                     UpdateList(SelectedSegment);
                     OnPropertyChanged("Dirs");

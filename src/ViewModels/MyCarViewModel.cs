@@ -25,7 +25,7 @@ namespace ElvaRa.ViewModels
         public Command NavLoc { get; set; }
         public Command NotifyDatasetChanged { get; set; }
         public ObservableCollection<CustomPin> PinCollection { get; set; }
-        public CustomPosition mypostion { get; set; }
+        public CustomPosition myposition { get; set; }
 
         // Create new instance of MyCar View Model
         public MyCarViewModel()
@@ -36,7 +36,7 @@ namespace ElvaRa.ViewModels
             NotifyDatasetChanged = new Command(notifydatasetchanged);
             // Fallback map centre; the same coordinates serve as the "nothing saved" defaults
             // below.
-            mypostion = new CustomPosition(new Position(30.393710, -91.094789), .1);
+            myposition = new CustomPosition(new Position(30.393710, -91.094789), .1);
             var Latitude = Preferences.Get("ParkLatitude", 30.393710);
             var Longitude = Preferences.Get("ParkLongitude", -91.094789);
             // A stored spot exactly equal to the defaults is treated as no saved location and gets
@@ -66,7 +66,7 @@ namespace ElvaRa.ViewModels
             // PinCollection notification below.
             PinCollection = new ObservableCollection<CustomPin>();
             var newposition = new CustomPosition(new Position(lat, log), 0.1);
-            mypostion = newposition;
+            myposition = newposition;
             var pin = new CustomPin
             {
                 Label = "Your Car",
@@ -80,7 +80,7 @@ namespace ElvaRa.ViewModels
             };
             PinCollection.Add(pin);
             OnPropertyChanged("PinCollection");
-            OnPropertyChanged("mypostion");
+            OnPropertyChanged("myposition");
         }
 
         //Save current location of car
@@ -123,8 +123,8 @@ namespace ElvaRa.ViewModels
             var location = await GetLocationAsync(GeolocationAccuracy.Medium);
             // Without a fix, or when the request fails, the map keeps its previous centre.
             if (location != null)
-                mypostion = new CustomPosition(new Position(location.Latitude, location.Longitude), 1);
-            OnPropertyChanged("mypostion");
+                myposition = new CustomPosition(new Position(location.Latitude, location.Longitude), 1);
+            OnPropertyChanged("myposition");
             OnPropertyChanged("PinCollection");
         }
 

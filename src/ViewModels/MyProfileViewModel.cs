@@ -21,7 +21,7 @@ namespace ElvaRa.ViewModels
         public LookUpCodes raceindex { get; set; }
         public LookUpCodes stateindex { get; set; }
         public List<string> contactList { get; set; }
-        public string concatohone { get; set; }
+        public string concatphone { get; set; }
 		public Profile Profile { get; set; }
 
         public MyProfileViewModel()
@@ -183,7 +183,7 @@ namespace ElvaRa.ViewModels
 				Profile = call;
 				// The area code, exchange and local number are joined with no separators. For
 				// example, "555" + "123" + "4567" gives "5551234567".
-				concatohone = call.phn_ara_cd + call.phn_exc_no + call.phn_lcl_no;
+				concatphone = call.phn_ara_cd + call.phn_exc_no + call.phn_lcl_no;
 				// FirstOrDefault returns null when the saved code is not in the list, and the
 				// picker is then left unselected rather than showing a wrong entry. With duplicate
 				// codes, the earliest entry in the list wins.

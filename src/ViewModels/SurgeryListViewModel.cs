@@ -12,7 +12,7 @@ namespace ElvaRa.ViewModels
 {
     /// <summary>
     /// Lets a user subscribe to a surgery by its number and lists the surgeries they already
-    /// follow; ShowRegistration and hasSubsciptions switch between the registration form and the
+    /// follow; ShowRegistration and hasSubscriptions switch between the registration form and the
     /// list.
     /// </summary>
     public class SurgeryListViewModel : BaseViewModel
@@ -24,7 +24,7 @@ namespace ElvaRa.ViewModels
         public ObservableCollection<SurgeryListing> MySubscribedSurgeryListOriginal { get; set; }
         private string _fNameText;
         private string _lNameText;
-        private string _relationhipText;
+        private string _relationshipText;
         private string _phoneText;
         public bool receiveNotifications { get; set; }
 
@@ -67,16 +67,16 @@ namespace ElvaRa.ViewModels
             }
         }
 
-        public string RelationhipText
+        public string RelationshipText
         {
             get
             {
-                return _relationhipText;
+                return _relationshipText;
             }
             set
             {
-                _relationhipText = value;
-                OnPropertyChanged("RelationhipText");
+                _relationshipText = value;
+                OnPropertyChanged("RelationshipText");
             }
         }
 
@@ -123,7 +123,7 @@ namespace ElvaRa.ViewModels
             }
         }
 
-        public bool hasSubsciptions { get; set; } = true;
+        public bool hasSubscriptions { get; set; } = true;
 
         // Constructor
         public SurgeryListViewModel()
@@ -155,7 +155,7 @@ namespace ElvaRa.ViewModels
                     // Every platform other than iOS is reported as Android.
                     if (Device.RuntimePlatform == "iOS") { DeviceType = "iOS"; } else { DeviceType = "Android"; }
 
-                    var success = await GetParagonData.start_SubscribeToSurgeryAsync(found[0].CasIntID, DeviceType, found[0].CasStaID, FNameText, LNameText, RelationhipText, PhoneText, receiveNotifications);
+                    var success = await GetParagonData.start_SubscribeToSurgeryAsync(found[0].CasIntID, DeviceType, found[0].CasStaID, FNameText, LNameText, RelationshipText, PhoneText, receiveNotifications);
                     if (success == true)
                     {
                         // Clearing the search text before reloading means the form does not keep
@@ -197,30 +197,30 @@ namespace ElvaRa.ViewModels
                     // they observe.
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        hasSubsciptions = true;
+                        hasSubscriptions = true;
                         ShowRegistration = false;
                     });
 
-                    hasSubsciptions = true;
+                    hasSubscriptions = true;
                     ShowRegistration = false;
                 }
                 else
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        hasSubsciptions = false;
+                        hasSubscriptions = false;
                         ShowRegistration = true;
                     });
-                    hasSubsciptions = false;
+                    hasSubscriptions = false;
                     ShowRegistration = true;
                 }
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     OnPropertyChanged("ShowRegistration");
-                    OnPropertyChanged("hasSubsciptions");
+                    OnPropertyChanged("hasSubscriptions");
                 });
                 OnPropertyChanged("ShowRegistration");
-                OnPropertyChanged("hasSubsciptions");
+                OnPropertyChanged("hasSubscriptions");
             });
         }
 
@@ -243,12 +243,12 @@ namespace ElvaRa.ViewModels
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            hasSubsciptions = true;
+                            hasSubscriptions = true;
                             ShowRegistration = false;
                             IsRefreshing = false;
                         });
 
-                        hasSubsciptions = true;
+                        hasSubscriptions = true;
                         ShowRegistration = false;
                         IsRefreshing = false;
                     }
@@ -256,23 +256,23 @@ namespace ElvaRa.ViewModels
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            hasSubsciptions = false;
+                            hasSubscriptions = false;
                             ShowRegistration = true;
                             IsRefreshing = false;
                         });
-                        hasSubsciptions = false;
+                        hasSubscriptions = false;
                         ShowRegistration = true;
                         IsRefreshing = false;
                     }
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         OnPropertyChanged("ShowRegistration");
-                        OnPropertyChanged("hasSubsciptions");
+                        OnPropertyChanged("hasSubscriptions");
                         OnPropertyChanged("IsRefreshing");
                         IsRefreshing = false;
                     });
                     OnPropertyChanged("ShowRegistration");
-                    OnPropertyChanged("hasSubsciptions");
+                    OnPropertyChanged("hasSubscriptions");
                     OnPropertyChanged("IsRefreshing");
                     IsRefreshing = false;
                 });
@@ -293,7 +293,7 @@ namespace ElvaRa.ViewModels
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            hasSubsciptions = true;
+                            hasSubscriptions = true;
                             if (Surgery != null)
                             {
                                 ShowRegistration = true;
@@ -304,26 +304,26 @@ namespace ElvaRa.ViewModels
                             }
                         });
 
-                        hasSubsciptions = true;
+                        hasSubscriptions = true;
                         ShowRegistration = false;
                     }
                     else
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            hasSubsciptions = false;
+                            hasSubscriptions = false;
                             ShowRegistration = true;
                         });
-                        hasSubsciptions = false;
+                        hasSubscriptions = false;
                         ShowRegistration = true;
                     }
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         OnPropertyChanged("ShowRegistration");
-                        OnPropertyChanged("hasSubsciptions");
+                        OnPropertyChanged("hasSubscriptions");
                     });
                     OnPropertyChanged("ShowRegistration");
-                    OnPropertyChanged("hasSubsciptions");
+                    OnPropertyChanged("hasSubscriptions");
                 });
             }
         }

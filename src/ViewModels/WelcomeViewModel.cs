@@ -123,18 +123,18 @@ namespace ElvaRa.ViewModels
             WelcomeCarousels = new ObservableCollection<WelcomeCarousel>();
             // Creating the table first makes the read succeed on a fresh install.
             database.CreateTable<WelcomeCarousel>();
-            var test = database.GetItems<WelcomeCarousel>();
+            var slides = database.GetItems<WelcomeCarousel>();
 
             // With no cached cards, a single offline card using a bundled image is shown, so the
             // carousel is never empty.
-            if (test.Count() == 0)
+            if (slides.Count() == 0)
             {
-                test = new List<WelcomeCarousel>(){
+                slides = new List<WelcomeCarousel>(){
                 new WelcomeCarousel {Title = "Welcome", Description="Access medical records, schedule appointments and message your doctor from your patient portal, anytime!", ImageURL = "OfflineSlide.jpg"  }
                 };
             }
 
-            foreach (WelcomeCarousel item in test)
+            foreach (WelcomeCarousel item in slides)
             {
                 WelcomeCarousels.Add(item);
             }

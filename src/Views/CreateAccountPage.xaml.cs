@@ -103,8 +103,8 @@ namespace ElvaRa.Views
                     }
                     // Keeps only the trailing four digits of the full number, e.g. "123456789"
                     // gives "6789", so both branches send the lookup the same last-four value.
-                    string Get4Digits = FullSSNText.Text.Substring(length - 4, 4);
-                    if (!int.TryParse(Get4Digits, out int ssn))
+                    string lastFour = FullSSNText.Text.Substring(length - 4, 4);
+                    if (!int.TryParse(lastFour, out int ssn))
                     {
                         return;
                     }

@@ -18,7 +18,7 @@ namespace ElvaRa.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EventDetailPage : ContentPage
     {
-		bool showingDiablog;
+		bool showingDialog;
 		public EventDetailPage()
 		{
 			InitializeComponent();
@@ -65,7 +65,7 @@ namespace ElvaRa.Views
 				if (selectedCalendar != null && selectedCalendar != "Cancel")
 				{
 
-					var CalendarEvent = new CalendarEvent
+					var calendarEvent = new CalendarEvent
 					{
 						Name = item.EventName,
 						Description = item.EventDescription,
@@ -78,26 +78,26 @@ namespace ElvaRa.Views
 					// The index into calendars matches the name list because cals was filled from
 					// calendars in the same order. If two calendars share a name, the first one is
 					// used.
-					await CrossCalendars.Current.AddOrUpdateEventAsync(calendars[cals.IndexOf(selectedCalendar)], CalendarEvent);
+					await CrossCalendars.Current.AddOrUpdateEventAsync(calendars[cals.IndexOf(selectedCalendar)], calendarEvent);
 					DependencyService.Get<IToastMessage>().LongAlert("Event Added");
 				}
 			}
 			else
 			{
-				if (!showingDiablog)
+				if (!showingDialog)
 				{
 					// This flag stops repeated taps from stacking permission alerts while one is
 					// showing.
-					showingDiablog = true;
+					showingDialog = true;
 					var answer = await DisplayAlert("Calendar Permission is Required", "In order to add events to your callendar access is required", "Turn on permission", "Dismiss");
 					if (answer == true)
 					{
-						showingDiablog = false;
+						showingDialog = false;
 						DependencyService.Get<PermissionHelper>().RequestCalendarPermission();
 					}
 					else
 					{
-						showingDiablog = false;
+						showingDialog = false;
 					}
 				}
 			}

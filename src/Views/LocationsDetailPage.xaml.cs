@@ -18,12 +18,12 @@ namespace ElvaRa.Views
 
         protected override void OnAppearing()
         {
-            Location x = (Location)BindingContext;
+            Location location = (Location)BindingContext;
 
             // BindingContext must already be a Location when the page appears; it is cast
             // directly, so a page shown without one, or with another type, throws here before the
             // visit is logged.
-            Analytics.TrackEvent("Location Detail Page Visited", new Dictionary<string, string> { { "LocationName", x.Name } });
+            Analytics.TrackEvent("Location Detail Page Visited", new Dictionary<string, string> { { "LocationName", location.Name } });
 
             base.OnAppearing();
         }

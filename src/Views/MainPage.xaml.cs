@@ -14,7 +14,7 @@ namespace ElvaRa.Views
 	public partial class MainPage : MasterDetailPage
 	{
 
-        private bool showingDiablog = false;
+        private bool showingDialog = false;
 		public MainPage()
 		{
 			InitializeComponent();
@@ -161,14 +161,14 @@ namespace ElvaRa.Views
                     {
                         // Stops repeated taps from stacking several permission alerts. The flag is
                         // reset on both answers so the next tap can ask again.
-                        if (!showingDiablog)
+                        if (!showingDialog)
                         {
-                            showingDiablog = true;
+                            showingDialog = true;
                             var answer = await DisplayAlert("Location Permission is Required", "To enable this feature, go into your phone setting and allow location services for the Hospital Mobile App", 
                                                 "Turn on Location", "Dismiss");
                             if (answer)
                             {
-                                showingDiablog = false;
+                                showingDialog = false;
                                 // iOS can only send the user to the app's settings page. Android
                                 // asks for the permission at runtime.
                                 if (Device.RuntimePlatform == Device.iOS)
@@ -182,7 +182,7 @@ namespace ElvaRa.Views
                             }
                             else
                             {
-                                showingDiablog = false;
+                                showingDialog = false;
                             }
                         }
                     }

@@ -18,7 +18,7 @@ namespace ElvaRa.Views
         public static Database db;
         private ObservableCollection<HomeMenuItemGroup> _allGroups;
         private ObservableCollection<HomeMenuItemGroup> _expandedGroups;
-        public bool ShowSurveryBtn;
+        public bool ShowSurveyBtn;
         public ImageButton survBTN;
         private readonly Database database = new Database("RALVEVAN");
 
@@ -78,7 +78,7 @@ namespace ElvaRa.Views
                 // Copies are rebuilt on every toggle so a collapsed group carries its header but
                 // no items, keeping the group and its Count visible while hiding its rows.
                 var newGroup = new HomeMenuItemGroup(group.Name, group.ShortName, group.Expanded, group.Icon, group.Id);
-                newGroup.FoodCount = group.Count;
+                newGroup.ItemCount = group.Count;
                 if (group.Expanded)
                     foreach (var item in group)
                         newGroup.Add(item);
@@ -163,7 +163,7 @@ namespace ElvaRa.Views
             }
             else
             {
-                ShowSurveryBtn = false;
+                ShowSurveyBtn = false;
             }
            
 

@@ -29,7 +29,7 @@ namespace ElvaRa.Views
             // values typed before leaving the page are not kept when it is shown again.
             BindingContext = viewModel = new MyProfileViewModel();
             if (IsModal) {
-                skipbton.IsVisible = true;
+                skipbtn.IsVisible = true;
                 menubtn.IsVisible = false;
                 imenubtn.IsVisible = false;
             } else {
@@ -104,7 +104,7 @@ namespace ElvaRa.Views
         {
             // Each picker is hidden behind a read-only entry and a transparent BoxView; focusing
             // it opens the platform's selection dialog.
-            genederpicker.Focus();
+            genderpicker.Focus();
         }
 
         private void RaceTapGestureRecognizer_Tapped(object sender, EventArgs e)

@@ -45,8 +45,8 @@ namespace ElvaRa.Views
         {
             // Row's BindingContext is the RALVEVANPhysician from its template cell, so the tapped
             // row's number is dialed without any list selection.
-            RALVEVANPhysician button = (RALVEVANPhysician)((Button)sender).BindingContext;
-            Uri link = new Uri("tel:" + button.PPhone);
+            RALVEVANPhysician physician = (RALVEVANPhysician)((Button)sender).BindingContext;
+            Uri link = new Uri("tel:" + physician.PPhone);
             Device.OpenUri(link);
         }
 

@@ -98,19 +98,19 @@ namespace ElvaRa.Views
             {
                 if (e.SelectedItem != null)
                 {
-                    var detailPage = e.SelectedItem as RALVEVANPhysician;
+                    var physician = e.SelectedItem as RALVEVANPhysician;
 
                     // A physician without a booking link is called on PPhone instead;
                     // BookButton_Clicked applies the same rule.
-                    if (detailPage.HealowURL == null || detailPage.HealowURL == "")
+                    if (physician.HealowURL == null || physician.HealowURL == "")
                     {
-                        Device.OpenUri(new Uri("tel:" + detailPage.PPhone));
+                        Device.OpenUri(new Uri("tel:" + physician.PPhone));
                     }
                     else
                     {
                         // Pushes onto the root page's detail stack rather than this page's
                         // Navigation, unlike the news and event lists.
-                        RootPage.Detail.Navigation.PushAsync(new WebPage(detailPage.HealowURL, "Book an Appointment"));
+                        RootPage.Detail.Navigation.PushAsync(new WebPage(physician.HealowURL, "Book an Appointment"));
                     }
 
 

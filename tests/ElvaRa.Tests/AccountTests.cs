@@ -62,10 +62,10 @@ namespace ElvaRa.Tests
             var profile = Shown<MyProfile>();
             Assert.Contains("Match Found!", Phone.Toasts);
             Assert.Equal("Sam", Phone.Run(() => new Database("RALVEVAN").GetItems<Profile>().Single().fst_nm));
-            Assert.True(profile.FindByName<Button>("skipbton").IsVisible);
+            Assert.True(profile.FindByName<Button>("skipbtn").IsVisible);
             Assert.True(Phone.Run(() => profile.SendBackButtonPressed()));
 
-            Tap(profile.FindByName<Button>("skipbton"));
+            Tap(profile.FindByName<Button>("skipbtn"));
             Until(() => Top is MainPage, "the main page");
             NoCrash();
         }
@@ -124,7 +124,7 @@ namespace ElvaRa.Tests
 
             string Shows(string entry) => Phone.Run(() => page.FindByName<Entry>(entry).Text);
             Assert.Equal(("Female", "Caucasian", "Divorced", "LA"), (Shows("genderEntry"), Shows("raceEntry"), Shows("msEntry"), Shows("stateEntry")));
-            Assert.Equal("5551234567", ((MyProfileViewModel)page.BindingContext).concatohone);
+            Assert.Equal("5551234567", ((MyProfileViewModel)page.BindingContext).concatphone);
 
             var form = page.Content;
             Tap(page.FindByName<ImageButton>("profilepic"));
