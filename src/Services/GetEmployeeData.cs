@@ -74,7 +74,6 @@ namespace ElvaRa.Services
         /// </summary>
         public async static Task<bool> start_getCorpDirectoryAsync()
         {
-            bool returnvalue = false;
             System.Diagnostics.Debug.WriteLine(Connectivity.NetworkAccess);
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
@@ -117,7 +116,7 @@ namespace ElvaRa.Services
 
                 }
             }
-            return returnvalue;
+            return false;
         }
         /// <summary>
         /// Works the same way as the staff directory download, but for departments; its error
@@ -125,7 +124,6 @@ namespace ElvaRa.Services
         /// </summary>
         public async static Task<bool> start_getDepartDirectoryAsync()
         {
-            bool returnvalue = false;
             System.Diagnostics.Debug.WriteLine(Connectivity.NetworkAccess);
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
@@ -166,7 +164,7 @@ namespace ElvaRa.Services
 
                 }
             }
-            return returnvalue;
+            return false;
         }
 
         /// <summary>

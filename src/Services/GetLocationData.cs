@@ -115,10 +115,7 @@ namespace ElvaRa.Services
                             // An entry whose location isn't stored gets none, and is left out of
                             // the results below.
                             List<Location> location = db.Query<Location>("Select * from Location where Identifier =" + locationId.ToString(CultureInfo.InvariantCulture));
-                            // IndexOf looks the entry up by reference, which is the same object as
-                            // care, so this assignment is the same as setting care.location.
-                            var index = CareResults.IndexOf(care);
-                            CareResults[index].location = location.FirstOrDefault();
+                            care.location = location.FirstOrDefault();
                         }  
                             return new ObservableCollection<ExpressCare>(CareResults.Where(care => care.location != null));
                     }

@@ -65,9 +65,7 @@ namespace ElvaRa.Services
                     }
 
                     // A JSON body of null deserializes to null, and that null is returned as is.
-                    ObservableCollection<RALVEVANEvent> data = JsonConvert.DeserializeObject<ObservableCollection<RALVEVANEvent>>(content);
-
-                    return data;
+                    return JsonConvert.DeserializeObject<ObservableCollection<RALVEVANEvent>>(content);
                 }
                 catch (Exception ex)
                 {
@@ -117,9 +115,7 @@ namespace ElvaRa.Services
                         }
                     }
 
-                    ObservableCollection<RALVEVANNews> data = JsonConvert.DeserializeObject<ObservableCollection<RALVEVANNews>>(content);
-
-                    return data;
+                    return JsonConvert.DeserializeObject<ObservableCollection<RALVEVANNews>>(content);
                 }
                 catch (Exception ex)
                 {

@@ -24,7 +24,6 @@ namespace ElvaRa.ViewModels
         /// </summary>
         public void refresh()
         {
-            RALVEVANEvents = new ObservableCollection<RALVEVANEvent>();
             RALVEVANEvents = GetScorpionData.start_getEvents(FilterDate, 0);
             OnPropertyChanged("RALVEVANEvents");
             

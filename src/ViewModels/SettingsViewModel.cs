@@ -32,7 +32,7 @@ namespace ElvaRa.ViewModels
             else { ParkingNotificationsEnabled = true; }
 
             // Reads the version and build as, for example, "RALVEVAN Mobile Version: 2.1 (45)".
-            VersionString = "RALVEVAN Mobile Version: " + DependencyService.Get<IAppVersion>().GetVersion().ToString() + " (" + DependencyService.Get<IAppVersion>().GetBuild().ToString() + ")";
+            VersionString = "RALVEVAN Mobile Version: " + DependencyService.Get<IAppVersion>().GetVersion() + " (" + DependencyService.Get<IAppVersion>().GetBuild().ToString() + ")";
             ConnectCommand = new Command(async () =>
             {
 

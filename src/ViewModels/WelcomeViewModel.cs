@@ -143,7 +143,6 @@ namespace ElvaRa.ViewModels
             //
             //Get List Of Events
             //
-            RALVEVANEvents = new ObservableCollection<RALVEVANEvent>();
             // Asks for three events starting today.
             RALVEVANEvents = GetScorpionData.start_getEvents(DateTime.Today, 3);
             // A null result sets hasEvents false and substitutes one blank event, so bound
@@ -155,7 +154,6 @@ namespace ElvaRa.ViewModels
             //
             //Get List of News
             //
-            RALVEVANNews = new ObservableCollection<RALVEVANNews>();
             // Five news items; the same null handling as events applies.
             RALVEVANNews = GetScorpionData.start_getNews(5);
             if (RALVEVANNews == null) { hasNews = false; OnPropertyChanged("hasNews"); RALVEVANNews = new ObservableCollection<RALVEVANNews>() { new RALVEVANNews() }; } else { hasNews = true; OnPropertyChanged("hasNews"); }
@@ -164,7 +162,6 @@ namespace ElvaRa.ViewModels
             //
             //Get List Of Providers
             //
-            RALVEVANPhysicians = new ObservableCollection<RALVEVANPhysician>();
             // Shuffle is called before the null check and hands a null from the fetch on, so the
             // fallback below still catches it.
             RALVEVANPhysicians = GetScorpionData.start_getPhysicians(true, 0).Shuffle();

@@ -138,8 +138,7 @@ namespace ElvaRa.Views
         /// </summary>
         protected override bool OnBackButtonPressed()
         {
-            MainPage p = RootPage;
-            p.IsPresented = true;
+            RootPage.IsPresented = true;
             return true;
         }
 

@@ -24,8 +24,6 @@ namespace ElvaRa.Views
 
         protected override void OnAppearing()
         {
-            Position pos = new Position(30.39371, -91.094789);
-
             Analytics.TrackEvent("My Car Page Visited");
 
             base.OnAppearing();

@@ -22,7 +22,7 @@ namespace ElvaRa.Views
             {
                 if(e.SelectedItem != null)
                 {
-                    Prescription med = ((Prescription)e.SelectedItem);
+                    Prescription med = (Prescription)e.SelectedItem;
                     UpdatePrescriptionId.Text = med.Id.ToString();
                     UpdatePrescriptionDescription.Text = med.PrescriptionDescription;
                     // PrescriptionDate is nullable; an entry with no date shows today's, as the

@@ -32,7 +32,7 @@ namespace ElvaRa.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            Analytics.TrackEvent("StarRating Page Visited", new Dictionary<string, string> { ["Reason"] = ((ViewModels.StarRatingViewModel)BindingContext).SelectedReason});
+            Analytics.TrackEvent("StarRating Page Visited", new Dictionary<string, string> { ["Reason"] = vm.SelectedReason});
             if (Preferences.Get("SurveyCount", 0) > 0)
             {
                 (RootPage.Master as MenuPage).survBTN.IsVisible = true;
