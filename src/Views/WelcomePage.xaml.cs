@@ -20,7 +20,7 @@ namespace ElvaRa.Views
         private MainPage RootPage => Application.Current.MainPage as MainPage;
         bool timerrunning;
         bool shown;
-        private ScrollView scrollcontroler;
+        private ScrollView scrollController;
         private PanCardView.CarouselView CarouselNavItems;
         private GridCollectionView ListNavItems;
         private HCollectionView physicianList;
@@ -584,7 +584,7 @@ namespace ElvaRa.Views
             NewsList.SetBinding(ListView.ItemsSourceProperty, "RALVEVANNews");
             content.Children.Add(NewsList);
 
-            scrollcontroler = new ScrollView
+            scrollController = new ScrollView
             {
                 BackgroundColor = ResourceColor("Background_LightGray"),
                 VerticalOptions = LayoutOptions.FillAndExpand,
@@ -616,7 +616,7 @@ namespace ElvaRa.Views
 
             var root = new StackLayout { Spacing = 0 };
             root.Children.Add(header);
-            root.Children.Add(scrollcontroler);
+            root.Children.Add(scrollController);
             root.Children.Add(footer);
             Content = root;
         }
