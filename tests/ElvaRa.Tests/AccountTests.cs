@@ -13,8 +13,6 @@ namespace ElvaRa.Tests
 {
     public class AccountTests : PhoneTest
     {
-        const string Expired = "Your session has expired, Please login again.";
-
         /// <summary>
         /// Registers from the sign-in page that My Profile shows, as the app's main page, when no
         /// one is signed in.

@@ -32,6 +32,11 @@ namespace ElvaRa.Tests
 
         protected Phone.Phone Phone => started.Value;
 
+        /// <summary>
+        /// The toast of a profile call made with an expired or missing token.
+        /// </summary>
+        protected const string Expired = "Your session has expired, Please login again.";
+
         static Phone.Phone Start()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);

@@ -12,8 +12,6 @@ namespace ElvaRa.Tests
 {
     public class SignInTests : PhoneTest
     {
-        const string Expired = "Your session has expired, Please login again.";
-
         [Fact]
         public void SigningInKeepsTheTokenLoadsTheProfileAndShowsTheMainPage()
         {
