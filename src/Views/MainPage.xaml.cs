@@ -34,8 +34,8 @@ namespace ElvaRa.Views
         }
 
         /// <summary>
-        /// Unknown ids fall back to WelcomePage. Only SurgeryTracker and Survey read extra; the other cases
-        /// ignore it.
+        /// Unknown ids fall back to WelcomePage. Only SurgeryTracker and Survey read extra; the other
+        /// cases ignore it.
         /// </summary>
         public ContentPage GetPageFromID(int id, string extra)
         {
